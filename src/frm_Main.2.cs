@@ -13,7 +13,6 @@ using Microsoft.Win32;
 using SharpDX.DirectInput;
 using ObteVan.Clavier;
 using ObteVan.Rail;
-using ObteVan.UserPrivileges;
 
 
 namespace ObteVan
@@ -21,19 +20,6 @@ namespace ObteVan
 	// definition of the class frm_Main
 	public partial class frm_Main : XCoolForm.XCoolForm 
 	{
-		
-		private System.Windows.Forms.DataGridView dtg_ListeRails;
-		private System.Windows.Forms.TextBox txt_IP_Rail;
-		private System.Windows.Forms.Button btn_Transfert_Rail;
-		private System.Windows.Forms.Label lbl_Camera_Selectionnee;
-		
-		private System.Windows.Forms.PictureBox pic_clavier;
-		private System.Windows.Forms.DataGridView dtg_config_touches_clavier;
-		private System.Windows.Forms.ComboBox cmb_profil_defaut_clavier;
-		
-		private System.Windows.Forms.TextBox txt_Intervalle_Check;
-		private System.Windows.Forms.Button btn_Enreg_Params_Auto_COM;
-		private System.Windows.Forms.PictureBox pic_Clavier_1;
 		
 		// ------------------------------
 		// mise a jour de la configuration affichee dans la grille des boutons clavier

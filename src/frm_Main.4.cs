@@ -9,7 +9,6 @@ using ObteVan.Const_String;
 using ObteVan.Port_Serie;
 using Microsoft.Win32;
 using SharpDX.DirectInput;
-using ObteVan.Camera;
 using ObteVan.Reseau;
 using ObteVan.Clavier;
 using SharpPcap;
@@ -77,7 +76,7 @@ namespace ObteVan
                 trb_Petite_Vitesse.Value = calculs_trb.Calc_Pos_Lo_Speed(rail.speed_low);
                 int val_speed = calculs_trb.Calc_Pos_High_Speed(rail.max_speed);
                 // The high speed position is rescaled to 0..100 percent; with
-                // const_Grande_Vitesse_Max of 200, a position of 150 gives 75. Integer division
+                // const_Grande_Vitesse_Max of 30, a position of 15 gives 50. Integer division
                 // drops the remainder.
                 trb_Grande_Vitesse.Value = (val_speed * 100) / const_Grande_Vitesse_Max;
                 // Braking values are used directly as trackbar positions, and TrackBar.Value

@@ -659,7 +659,7 @@ namespace ObteVan
                 // The device is opened here in promiscuous mode with a 1000 ms read timeout, so
                 // reads return at least once a second even when no packet arrives; a second Open
                 // call follows further down.
-                Clavier_TCP.Interfaces_Reseau.Open(DeviceMode.Promiscuous, readTimeoutMilliseconds);
+                Clavier_TCP.Interfaces_Reseau.Open(DeviceModes.Promiscuous, readTimeoutMilliseconds);
 
                 // + fixe les regles de filtrage TCP/IP des paquets
                 string sFiltre="ip and tcp";

@@ -76,6 +76,21 @@ namespace ObteVan
 
         int test = 1;
 
+        private static int inc_vitesse = 0;
+        private static int timer_vitesse = 500;
+        private static int boutons_dep_av_ar = 0;
+        private const double constPc_Vitesses = 12.5;
+        private const int const_Grande_Vitesse_Max = 30;
+        private int timer_vcom_running = 0;
+        private string err_Bouton1 = "";
+        private string err_Bouton2 = "";
+        private string err_Fonction = "";
+        private string IP_Locale_PC = "";
+        private string Erreur_Adresse_MAC = "Adresse IP introuvable";
+        private int Camera_SansRail = 0;
+        private bool etat_AUTO_PAN = false;
+        public static bool handler_PleinEcran = false;
+
         private IContainer components;
         private Button btn_quitter;
         private GroupBox groupBox1;

@@ -81,6 +81,11 @@ namespace ObteVan.Clavier
 		/// </summary>
 		public static string[,] tab_Mappage_Boutons=new string[14,2];
 
+		/// <summary>
+		/// Rows of tab_Mappage_Boutons held by the DS-1005-KI rail buttons: ARR (11) and AV (12).
+		/// </summary>
+		public enum bouton_joystick { mag_gauche = 11, mag_droite = 12 }
+
 		public static Color LignePaire;
 		public static Color LigneImpaire;
 

@@ -107,7 +107,7 @@ namespace ObteVan.Clavier
 		/// </summary>
 		public static string Version_SharpPcap()
 		{
-			return SharpPcap.Version.VersionString;
+			return Pcap.SharpPcapVersion.ToString();
 		}
 
 		/// <summary>
@@ -142,23 +142,23 @@ namespace ObteVan.Clavier
 		/// <summary>
 		/// Capture des paquets TCP/IP via L'API SharpPcap
 		/// </summary>
-		public static void Reception_Paquets_TCP(object sender, CaptureEventArgs e)
+		public static void Reception_Paquets_TCP(object sender, PacketCapture e)
 		{
 			// Runs on the capture thread for every packet; exceptions from malformed frames are
 			// caught at the end so capture keeps going.
-			DateTime time = e.Packet.Timeval.Date; 
-			int len = e.Packet.Data.Length;
+			DateTime time = e.GetPacket().Timeval.Date; 
+			int len = e.GetPacket().Data.Length;
 			string str_hexa="";
 			try
 			{
-				var packet = Packet.ParsePacket(e.Packet.LinkLayerType, e.Packet.Data);
+				var packet = Packet.ParsePacket(e.GetPacket().LinkLayerType, e.GetPacket().Data);
 				string ip_src="";
 				string ip_src_ref="";
 
-				var tcpPacket = (TcpPacket)packet.Extract(typeof(TcpPacket));
+				var tcpPacket = packet.Extract<TcpPacket>();
 				if (tcpPacket != null)
 				{
-					var ip = (IpPacket)tcpPacket.ParentPacket;
+					var ip = (IPPacket)tcpPacket.ParentPacket;
 					System.Net.IPAddress srcIp = ip.SourceAddress;
 					System.Net.IPAddress dstIp = ip.DestinationAddress;
 					int srcPort = tcpPacket.SourcePort;

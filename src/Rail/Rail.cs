@@ -8,7 +8,6 @@ using System.Net.Sockets;
 using ObteVan.QuadaZo_funcs;
 using ObteVan.Clavier;
 using ObteVan.Dialogues;
-using ObteVan.Climbing;
 
 namespace ObteVan.Rail
 {

@@ -1,0 +1,42 @@
+#!/usr/bin/env bash
+# Shared by start.sh and test.sh: Debian packages, build, network namespace, Xvfb.
+set -e
+ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")" && pwd)
+NS=${NS:-obtevan}
+BIN="$ROOT/src/bin/Debug/net48"
+export MONO_IOMAP=all DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
+
+install_deps() {
+    local need=""
+    for p in mono-devel libgdiplus xvfb libpcap0.8 socat net-tools iproute2 imagemagick; do
+        dpkg -s "$p" >/dev/null 2>&1 || need="$need $p"
+    done
+    if [ -n "$need" ]; then
+        apt-get update -q
+        DEBIAN_FRONTEND=noninteractive apt-get install -y -q $need
+    fi
+}
+
+build_all() {
+    dotnet build -v q -nologo "$ROOT/src/ObteVan.csproj"
+    dotnet build -v q -nologo "$ROOT/stubs/rail/RailStub.csproj"
+    make -s -C "$ROOT/stubs"
+}
+
+make_netns() {
+    ip netns list | grep -qw "$NS" || ip netns add "$NS"
+    ip netns exec "$NS" ip link set lo up
+    ip netns exec "$NS" ip route replace 255.255.255.255 dev lo
+}
+
+# Runs a command inside the namespace.
+in_ns() { ip netns exec "$NS" "$@"; }
+
+start_xvfb() {
+    local d=${1:-99}
+    if ! [ -e "/tmp/.X11-unix/X$d" ]; then
+        in_ns Xvfb ":$d" -screen 0 1600x1000x24 -nolisten tcp >/dev/null 2>&1 &
+        for _ in $(seq 50); do [ -e "/tmp/.X11-unix/X$d" ] && break; sleep 0.1; done
+    fi
+    export DISPLAY=":$d"
+}

@@ -1,0 +1,23 @@
+/* LD_PRELOAD helper for Mono's SerialPort on a pseudo-terminal (the desk stand-in's socat pair):
+   the modem-line ioctls that a pty does not support answer 0 instead of ENOTTY. */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <errno.h>
+#include <stdarg.h>
+#include <sys/ioctl.h>
+int ioctl(int fd, unsigned long req, ...)
+{
+    static int (*real)(int, unsigned long, void *);
+    va_list ap;
+    va_start(ap, req);
+    void *arg = va_arg(ap, void *);
+    va_end(ap);
+    if (!real) real = dlsym(RTLD_NEXT, "ioctl");
+    int r = real(fd, req, arg);
+    if (r < 0 && errno == ENOTTY &&
+        (req == TIOCMGET || req == TIOCMSET || req == TIOCMBIS || req == TIOCMBIC)) {
+        if (req == TIOCMGET) *(int *)arg = 0;
+        return 0;
+    }
+    return r;
+}

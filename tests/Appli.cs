@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ObteVan.Tests
+{
+    /// <summary>
+    /// Starts the program as its users do (Program.Main) on a thread of its own, runs a test's
+    /// steps on the main window once it is shown, then closes it.
+    /// </summary>
+    public static class Appli
+    {
+        public static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>Removes the settings the program writes, so it starts from its defaults.</summary>
+        public static void Reset()
+        {
+            foreach (var f in new[] { "quadazo_param.xml", "rails_param.xml", "clavier_param.xml", "interfaces_reseau.xml", "profil_capture_tcp.xml" })
+                File.Delete(Path.Combine(Dir, f));
+        }
+
+        public static void Run(Action<frm_Main> steps)
+        {
+            Exception err = null;
+            var t = new Thread(() =>
+            {
+                EventHandler idle = null;
+                idle = (s, e) =>
+                {
+                    var f = Application.OpenForms["frm_Main"] as frm_Main;
+                    if (f == null || !f.Visible) return;
+                    Application.Idle -= idle;
+                    try { steps(f); }
+                    catch (Exception ex) { err = ex; }
+                    f.Close();
+                };
+                Application.Idle += idle;
+                try { typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null); }
+                catch (Exception ex) { err = err ?? ex; }
+            });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            Assert.True(t.Join(120000), "main window did not close");
+            if (err != null) throw new Exception("in the main window", err);
+        }
+
+        /// <summary>A control or field of the form, by its name in the code.</summary>
+        public static T Get<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+        }
+
+        /// <summary>Raises a protected On* event method of a control (OnMouseDown, OnKeyUp...).</summary>
+        public static void Raise(Control c, string method, EventArgs e)
+        {
+            c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { e });
+        }
+
+        /// <summary>Lets the form's pending messages and timers run for a while.</summary>
+        public static void Pump(int ms)
+        {
+            var end = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(10); }
+        }
+    }
+}
