@@ -32,9 +32,19 @@ make_netns() {
 # Runs a command inside the namespace.
 in_ns() { ip netns exec "$NS" "$@"; }
 
+# Ends what runs in the namespace (stand-ins of an earlier run).
+stop_stubs() { ip netns pids "$NS" 2>/dev/null | xargs -r kill 2>/dev/null || true; }
+
+# The rail stand-in with two rails on the namespace's loopback.
+start_rails() {
+    in_ns mono "$ROOT/stubs/rail/bin/Debug/net48/RailStub.exe" 127.0.0.2=02:00:00:00:00:02 127.0.0.3=02:00:00:00:00:03 >"$1" 2>&1 &
+    sleep 1
+}
+
 start_xvfb() {
     local d=${1:-99}
-    if ! [ -e "/tmp/.X11-unix/X$d" ]; then
+    if ! pgrep -f "Xvfb :$d " >/dev/null; then
+        rm -f "/tmp/.X11-unix/X$d" "/tmp/.X$d-lock"
         in_ns Xvfb ":$d" -screen 0 1600x1000x24 -nolisten tcp >/dev/null 2>&1 &
         for _ in $(seq 50); do [ -e "/tmp/.X11-unix/X$d" ] && break; sleep 0.1; done
     fi

@@ -5,17 +5,18 @@
 install_deps
 [ -f "$BIN/ObteVan.exe" ] && [ -f "$ROOT/stubs/rail/bin/Debug/net48/RailStub.exe" ] && [ -f "$ROOT/stubs/bin/hub4com.exe" ] || build_all
 make_netns
-LOG=/tmp/obtevan; mkdir -p $LOG
-pkill -f RailStub.exe || true; pkill -f "link=/dev/ttyS90" || true
-# Two rails on the namespace's loopback.
-in_ns mono "$ROOT/stubs/rail/bin/Debug/net48/RailStub.exe" 127.0.0.2=02:00:00:00:00:02 127.0.0.3=02:00:00:00:00:03 >$LOG/rail.log 2>&1 &
-# The serial desk: a pty pair, /dev/ttyS90 for the program, $LOG/desk for the desk's messages.
-socat pty,link=/dev/ttyS90,raw,echo=0 pty,link=$LOG/desk,raw,echo=0 &
+LOG=/tmp/$NS; mkdir -p $LOG
+DESK=${DESK:-/dev/ttyS90}
+stop_stubs
+start_rails $LOG/rail.log
+# The serial desk: a pty pair, $DESK for the program, $LOG/desk for the desk's messages.
+pkill -f "link=$DESK" || true
+socat pty,link=$DESK,raw,echo=0 pty,link=$LOG/desk,raw,echo=0 &
 sleep 0.5
 if [ -z "$DISPLAY" ]; then start_xvfb 99; echo "No display: the program runs on Xvfb $DISPLAY (screenshot: import -window root -display $DISPLAY shot.png)"; fi
 cat <<INFO
-Stand-ins: rails 127.0.0.2 and 127.0.0.3 (log $LOG/rail.log); desk on port ttyS90, write to it with: printf '[S+30]' > $LOG/desk
-com0com folder: $ROOT/stubs   hub4com folder: $ROOT/stubs/bin   dome SDK calls: $LOG/obtevan.log
+Stand-ins: rails 127.0.0.2 and 127.0.0.3 (log $LOG/rail.log); desk on port ${DESK#/dev/}, write to it with: printf '[S+30]' > $LOG/desk
+com0com folder: $ROOT/stubs   hub4com folder: $ROOT/stubs/bin   program and dome SDK calls: $LOG/obtevan.log
 INFO
 cd "$BIN"
 in_ns env DISPLAY=$DISPLAY MONO_IOMAP=all LD_PRELOAD="$ROOT/stubs/bin/libptyfix.so" OBTEVAN_JOYSTICK=${OBTEVAN_JOYSTICK:-} mono ObteVan.exe 2>&1 | tee $LOG/obtevan.log
