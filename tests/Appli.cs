@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -66,6 +68,31 @@ namespace ObteVan.Tests
         {
             var end = DateTime.Now.AddMilliseconds(ms);
             while (DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(10); }
+        }
+
+        /// <summary>Texts of the message boxes answered by Answer, in order.</summary>
+        public static readonly List<string> Messages = new List<string>();
+        static readonly Queue<DialogResult> answers = new Queue<DialogResult>();
+        static System.Windows.Forms.Timer answerer;
+
+        /// <summary>
+        /// Answers the next message boxes (or other modal dialogs) with these results, in order,
+        /// recording their texts in Messages. Call on the window's thread before the click.
+        /// </summary>
+        public static void Answer(params DialogResult[] results)
+        {
+            foreach (var r in results) answers.Enqueue(r);
+            if (answerer != null) return;
+            answerer = new System.Windows.Forms.Timer { Interval = 100 };
+            answerer.Tick += (s, e) =>
+            {
+                var box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (box == null || answers.Count == 0) return;
+                var text = box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                Messages.Add(text != null ? (string)text.GetValue(box) : box.Text);
+                box.DialogResult = answers.Dequeue();
+            };
+            answerer.Start();
         }
     }
 }
