@@ -41,6 +41,14 @@ start_rails() {
     sleep 1
 }
 
+# The serial desk: a pty pair, $DESK (default /dev/ttyS90) for the program, $1 for the desk's messages.
+start_desk() {
+    DESK=${DESK:-/dev/ttyS90}
+    pkill -f "link=$DESK," || true
+    socat pty,link=$DESK,raw,echo=0 pty,link="$1",raw,echo=0 &
+    sleep 0.5
+}
+
 start_xvfb() {
     local d=${1:-99}
     if ! pgrep -f "Xvfb :$d " >/dev/null; then

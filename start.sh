@@ -6,13 +6,9 @@ install_deps
 [ -f "$BIN/ObteVan.exe" ] && [ -f "$ROOT/stubs/rail/bin/Debug/net48/RailStub.exe" ] && [ -f "$ROOT/stubs/bin/hub4com.exe" ] || build_all
 make_netns
 LOG=/tmp/$NS; mkdir -p $LOG
-DESK=${DESK:-/dev/ttyS90}
 stop_stubs
 start_rails $LOG/rail.log
-# The serial desk: a pty pair, $DESK for the program, $LOG/desk for the desk's messages.
-pkill -f "link=$DESK" || true
-socat pty,link=$DESK,raw,echo=0 pty,link=$LOG/desk,raw,echo=0 &
-sleep 0.5
+start_desk $LOG/desk
 if [ -z "$DISPLAY" ]; then start_xvfb 99; echo "No display: the program runs on Xvfb $DISPLAY (screenshot: import -window root -display $DISPLAY shot.png)"; fi
 cat <<INFO
 Stand-ins: rails 127.0.0.2 and 127.0.0.3 (log $LOG/rail.log); desk on port ${DESK#/dev/}, write to it with: printf '[S+30]' > $LOG/desk

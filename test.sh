@@ -13,9 +13,10 @@ start_xvfb ${XDISP:-98}
 T="$ROOT/tests/bin/Debug/net48"
 cp -n ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/* "$T/"
 start_rails "$ROOT/tests/bin/rail.log"
+DESK=${DESK:-/dev/ttyS89}; start_desk "$ROOT/tests/bin/desk"
 set +e
 cd "$T"
-in_ns env DISPLAY=$DISPLAY MONO_IOMAP=all mono xunit.console.exe ObteVan.Tests.dll -noshadow -parallel none 2>&1 | tee "$ROOT/tests/bin/last-run.txt"
+in_ns env DISPLAY=$DISPLAY MONO_IOMAP=all LD_PRELOAD="$ROOT/stubs/bin/libptyfix.so" OBTEVAN_DESK=$DESK mono xunit.console.exe ObteVan.Tests.dll -noshadow -parallel none 2>&1 | tee "$ROOT/tests/bin/last-run.txt"
 rc=${PIPESTATUS[0]}
-stop_stubs
+stop_stubs; pkill -f "link=$DESK," || true
 exit $rc
