@@ -6,13 +6,14 @@ NS=${NS:-obtevan_test}
 install_deps
 build_all
 dotnet build -v q -nologo "$ROOT/tests/ObteVan.Tests.csproj"
-make_netns
+make_netns; make_far
 stop_stubs
 start_xvfb ${XDISP:-98}
 # The runner lies beside the tests, so that the program's start-up folder holds its data files.
 T="$ROOT/tests/bin/Debug/net48"
 cp -n ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/* "$T/"
 start_rails "$ROOT/tests/bin/rail.log"
+start_cameras "$ROOT/tests/bin/camera.log"
 DESK=${DESK:-/dev/ttyS89}; start_desk "$ROOT/tests/bin/desk"
 set +e
 cd "$T"

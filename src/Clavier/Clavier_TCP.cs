@@ -128,7 +128,7 @@ namespace ObteVan.Clavier
 				foreach (ICaptureDevice roue in mon_devices)
 				{
 					tab_Interfaces_Reseau[i,0]=roue.Name;
-					tab_Interfaces_Reseau[i,1]=roue.Description;
+					tab_Interfaces_Reseau[i,1]=roue.Description ?? ""; // null for lo, veth... under libpcap on Linux
 					i++;
 				}
 			}
