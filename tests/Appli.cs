@@ -73,7 +73,7 @@ namespace ObteVan.Tests
         /// <summary>Texts of the message boxes answered by Answer, in order.</summary>
         public static readonly List<string> Messages = new List<string>();
         static readonly Queue<DialogResult> answers = new Queue<DialogResult>();
-        static System.Windows.Forms.Timer answerer;
+        [ThreadStatic] static System.Windows.Forms.Timer answerer; // one per window thread: a timer ticks only on its own
 
         /// <summary>
         /// Answers the next message boxes (or other modal dialogs) with these results, in order,

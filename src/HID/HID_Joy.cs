@@ -312,8 +312,7 @@ namespace ObteVan.HID
                     }
                 }
                 // When Zoom_Inverse is nonzero, the Z direction is swapped. The zoom_in and
-                // zoom_out flags then record the stick side, not the command, so a stop sends the
-                // opposite command.
+                // zoom_out flags record the command sent, so a stop ends that same command.
                 if (Rail.rail.Zoom_Inverse == 0)
                 {
                     if (Z == 0)
@@ -337,8 +336,8 @@ namespace ObteVan.HID
                 {
                     if (Z == 0)
                     {
-                        if (zoom_in == 1) { formObject.Mvt_Zoom_OUT(false); zoom_in = 0; }
-                        if (zoom_out == 1) { formObject.Mvt_Zoom_IN(false); zoom_out = 0; }
+                        if (zoom_in == 1) { formObject.Mvt_Zoom_IN(false); zoom_in = 0; }
+                        if (zoom_out == 1) { formObject.Mvt_Zoom_OUT(false); zoom_out = 0; }
                     }
                     if (Z < 0 && zoom_out == 0)
                     {
