@@ -73,8 +73,7 @@ namespace ObteVan.Tests
         /// <summary>Texts of the message boxes answered by Answer, in order.</summary>
         public static readonly List<string> Messages = new List<string>();
         static readonly Queue<DialogResult> answers = new Queue<DialogResult>();
-        static System.Windows.Forms.Timer answerer;
-        static Thread answererThread;
+        [ThreadStatic] static System.Windows.Forms.Timer answerer; // one per window thread: a timer ticks only on its own
 
         /// <summary>
         /// Answers the next message boxes (or other modal dialogs) with these results, in order,
@@ -83,9 +82,7 @@ namespace ObteVan.Tests
         public static void Answer(params DialogResult[] results)
         {
             foreach (var r in results) answers.Enqueue(r);
-            // A timer ticks only on the thread that made it: each Run has its own.
-            if (answerer != null && answererThread == Thread.CurrentThread) return;
-            answererThread = Thread.CurrentThread;
+            if (answerer != null) return;
             answerer = new System.Windows.Forms.Timer { Interval = 100 };
             answerer.Tick += (s, e) =>
             {
