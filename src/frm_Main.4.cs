@@ -106,7 +106,7 @@ namespace ObteVan
         #region GESTION_RAIL
         private void btn_Relire_Click(object sender, EventArgs e)
         {
-            rail.Relire_Infos_Rail();
+            Maj_Infos_Rail();
         }
 
         private void btn_Re_Init_Click(object sender, EventArgs e)

@@ -74,6 +74,7 @@ namespace ObteVan.Tests
         public static readonly List<string> Messages = new List<string>();
         static readonly Queue<DialogResult> answers = new Queue<DialogResult>();
         static System.Windows.Forms.Timer answerer;
+        static Thread answererThread;
 
         /// <summary>
         /// Answers the next message boxes (or other modal dialogs) with these results, in order,
@@ -82,7 +83,9 @@ namespace ObteVan.Tests
         public static void Answer(params DialogResult[] results)
         {
             foreach (var r in results) answers.Enqueue(r);
-            if (answerer != null) return;
+            // A timer ticks only on the thread that made it: each run of the program needs its own.
+            if (answerer != null && answererThread == Thread.CurrentThread) return;
+            answererThread = Thread.CurrentThread;
             answerer = new System.Windows.Forms.Timer { Interval = 100 };
             answerer.Tick += (s, e) =>
             {
