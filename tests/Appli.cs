@@ -82,8 +82,9 @@ namespace ObteVan.Tests
         public static void Answer(params DialogResult[] results)
         {
             foreach (var r in results) answers.Enqueue(r);
-            if (answerer != null) return;
-            answerer = new System.Windows.Forms.Timer { Interval = 100 };
+            // A timer only ticks on the thread that made it: each run of the program has its own.
+            if (answerer != null && answerer.Tag == Thread.CurrentThread) return;
+            answerer = new System.Windows.Forms.Timer { Interval = 100, Tag = Thread.CurrentThread };
             answerer.Tick += (s, e) =>
             {
                 var box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
