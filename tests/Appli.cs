@@ -82,9 +82,8 @@ namespace ObteVan.Tests
         public static void Answer(params DialogResult[] results)
         {
             foreach (var r in results) answers.Enqueue(r);
-            // A timer only ticks on the thread that made it: each run of the program has its own.
-            if (answerer != null && answerer.Tag == Thread.CurrentThread) return;
-            answerer = new System.Windows.Forms.Timer { Interval = 100, Tag = Thread.CurrentThread };
+            if (answerer != null) return;
+            answerer = new System.Windows.Forms.Timer { Interval = 100 };
             answerer.Tick += (s, e) =>
             {
                 var box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
