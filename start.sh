@@ -12,7 +12,7 @@ start_cameras $LOG/camera.log
 start_desk $LOG/desk
 if [ -z "$DISPLAY" ]; then start_xvfb 99; echo "No display: the program runs on Xvfb $DISPLAY (screenshot: import -window root -display $DISPLAY shot.png)"; fi
 cat <<INFO
-Stand-ins: rails 127.0.0.2 and 127.0.0.3 (log $LOG/rail.log); desk on port ${DESK#/dev/}, write to it with: printf '[S+30]' > $LOG/desk
+Stand-ins: rails 127.0.0.2 and 127.0.0.3 (log $LOG/rail.log); desk on port $DESK, write to it with: printf '[S+30]' > $LOG/desk
 com0com folder: $ROOT/stubs   hub4com folder: $ROOT/stubs/bin   program and dome SDK calls: $LOG/obtevan.log
 TCP keyboard: capture on veth0 (10.213.7.1), joined to namespace $FAR (10.213.7.2, MAC 02:00:00:00:07:02);
 a camera listens on TCP 8000 and 80 on both sides (log $LOG/camera.log). Send a key (N: preset) with

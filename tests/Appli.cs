@@ -82,8 +82,8 @@ namespace ObteVan.Tests
         public static void Answer(params DialogResult[] results)
         {
             foreach (var r in results) answers.Enqueue(r);
-            if (answerer != null && answerer.Tag == Thread.CurrentThread) return; // a timer ticks only on the thread that made it
-            answerer = new System.Windows.Forms.Timer { Interval = 100, Tag = Thread.CurrentThread };
+            if (answerer != null) return;
+            answerer = new System.Windows.Forms.Timer { Interval = 100 };
             answerer.Tick += (s, e) =>
             {
                 var box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
