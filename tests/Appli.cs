@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -49,6 +50,25 @@ namespace ObteVan.Tests
             t.Start();
             Assert.True(t.Join(120000), "main window did not close");
             if (err != null) throw new Exception("in the main window", err);
+        }
+
+        /// <summary>
+        /// Writes rails_param.xml with these rails, each IP, MAC, Defaut, NoCam, Port, Dome_IP,
+        /// Dome_Port, Dome_User, Dome_Pwd.
+        /// </summary>
+        public static void Rails(params string[][] rows)
+        {
+            new XDocument(new XElement("Raildome", rows.Select(v => new XElement("Rail",
+                new[] { "IP", "MAC", "Defaut", "NoCam", "Port", "Dome_IP", "Dome_Port", "Dome_User", "Dome_Pwd" }
+                .Select((n, i) => new XElement(n, v[i])))))).Save(Path.Combine(Dir, "rails_param.xml"));
+        }
+
+        /// <summary>Shows a tab as the user does (buttons of hidden tabs ignore PerformClick).</summary>
+        public static void Tab(frm_Main f, string page)
+        {
+            var tabs = Get<TabControl>(f, "tab_FreeMtion");
+            tabs.SelectedTab = tabs.TabPages[page];
+            Pump(100);
         }
 
         /// <summary>A control or field of the form, by its name in the code.</summary>

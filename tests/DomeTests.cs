@@ -56,11 +56,8 @@ namespace ObteVan.Tests
         static void Rails()
         {
             Appli.Reset();
-            Func<string[], XElement> rail = v => new XElement("Rail", new[] { "IP", "MAC", "Defaut", "NoCam", "Port", "Dome_IP", "Dome_Port", "Dome_User", "Dome_Pwd" }
-                .Select((n, i) => new XElement(n, v[i])));
-            new XDocument(new XElement("Raildome",
-                rail(new[] { "127.0.0.2", "02:00:00:00:00:02", "1", "1", "1500", "127.0.0.64", "8000", "admin", "12345" }),
-                rail(new[] { "127.0.0.3", "02:00:00:00:00:03", "0", "2", "1500", "", "", "", "" }))).Save(Path.Combine(Appli.Dir, "rails_param.xml"));
+            Appli.Rails(new[] { "127.0.0.2", "02:00:00:00:00:02", "1", "1", "1500", "127.0.0.64", "8000", "admin", "12345" },
+                        new[] { "127.0.0.3", "02:00:00:00:00:03", "0", "2", "1500", "", "", "", "" });
         }
 
         /// <summary>
@@ -86,14 +83,6 @@ namespace ObteVan.Tests
             return t;
         }
 
-        /// <summary>Shows a tab as the user does (buttons of hidden tabs ignore PerformClick).</summary>
-        static void Tab(frm_Main f, string page)
-        {
-            var tabs = Appli.Get<TabControl>(f, "tab_FreeMtion");
-            tabs.SelectedTab = tabs.TabPages[page];
-            Appli.Pump(100);
-        }
-
         static void Press(Control c, int ms = 0)
         {
             Appli.Raise(c, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
@@ -117,7 +106,7 @@ namespace ObteVan.Tests
             Rails();
             Appli.Run(f =>
             {
-                Tab(f, "tab_PTZ");
+                Appli.Tab(f, "tab_PTZ");
                 Sdk("NET_DVR_Login_V30 127.0.0.64:8000 user=admin", "NET_DVR_RealPlay_V40");
                 Appli.Get<Button>(f, "btn_PTZ_Deconnexion").PerformClick();
                 Sdk("NET_DVR_StopRealPlay");
@@ -137,7 +126,7 @@ namespace ObteVan.Tests
             Rails();
             Appli.Run(f =>
             {
-                Tab(f, "tab_PTZ");
+                Appli.Tab(f, "tab_PTZ");
                 var connexion = Appli.Get<Button>(f, "btn_PTZ_Connexion");
                 int user = Appli.Get<int>(f, "m_lUserID");
                 Appli.Answer(DialogResult.OK, DialogResult.OK, DialogResult.OK);
@@ -169,7 +158,7 @@ namespace ObteVan.Tests
             Rails();
             Appli.Run(f =>
             {
-                Tab(f, "tab_PTZ");
+                Appli.Tab(f, "tab_PTZ");
                 string user = "user=" + Appli.Get<int>(f, "m_lUserID") + " channel=1 command=";
                 foreach (var p in new[] { "UP_LEFT 25", "UP 21", "UP_RIGHT 26", "LEFT 23", "RIGHT 24", "DOWN_LEFT 27", "DOWN 22", "DOWN_RIGHT 28", "ZOOM_PLUS 11", "ZOOM_MOINS 12" })
                 {
@@ -196,7 +185,7 @@ namespace ObteVan.Tests
             Rails();
             Appli.Run(f =>
             {
-                Tab(f, "tab_PTZ");
+                Appli.Tab(f, "tab_PTZ");
                 var name = Appli.Get<TextBox>(f, "PreSetName");
                 Appli.Get<ComboBox>(f, "combo_PTZ_Preset").Text = "3";
                 Appli.Answer(DialogResult.Yes, DialogResult.OK, DialogResult.OK);
@@ -233,7 +222,7 @@ namespace ObteVan.Tests
             Rails();
             Appli.Run(f =>
             {
-                Tab(f, "tab_PTZ");
+                Appli.Tab(f, "tab_PTZ");
                 Appli.Get<ComboBox>(f, "combo_PTZ_Preset").Text = entry;
                 Appli.Answer(DialogResult.Yes, DialogResult.OK);
                 Appli.Get<Button>(f, "btn_PTZ_Set_Preset").PerformClick();
@@ -252,7 +241,7 @@ namespace ObteVan.Tests
             Rails();
             Appli.Run(f =>
             {
-                Tab(f, "tab_PTZ");
+                Appli.Tab(f, "tab_PTZ");
                 string full = null, user = null;
                 var t = OnDialog("frm_PleinEcran", p =>
                 {
@@ -446,7 +435,7 @@ namespace ObteVan.Tests
             Rails();
             Appli.Run(f =>
             {
-                Tab(f, "tab_PortsSerie");
+                Appli.Tab(f, "tab_PortsSerie");
                 Appli.Get<SerialPortManager>(f, "_spManager").CurrentSerialSettings.PortName = Environment.GetEnvironmentVariable("OBTEVAN_DESK");
                 Appli.Get<Button>(f, "bnt_comport").PerformClick();
                 Assert.Equal(" Ecoute...", SerialPortManager.Etat_Ecoute_COM);

@@ -24,7 +24,7 @@ namespace ObteVan.Tests
             Rail.rail.Zoom_Inverse = 0;
             Rail.rail.rail_selectionne = 0;
             Rail.rail.Selection_Camera_Clavier = "";
-            File.WriteAllText(Path.Combine(Appli.Dir, "rails_param.xml"), "<Raildome>" + RailXml("127.0.0.2", 1) + RailXml("127.0.0.3", 2) + "</Raildome>");
+            Appli.Rails(RailRow("127.0.0.2", 1), RailRow("127.0.0.3", 2));
             Environment.SetEnvironmentVariable("OBTEVAN_JOYSTICK", joy);
             Console.SetOut(TextWriter.Synchronized(printed));
         }
@@ -36,10 +36,9 @@ namespace ObteVan.Tests
             File.Delete(joy);
         }
 
-        static string RailXml(string ip, int cam)
+        static string[] RailRow(string ip, int cam)
         {
-            return "<Rail><IP>" + ip + "</IP><MAC>02:00:00:00:00:0" + cam + "</MAC><Defaut>0</Defaut><NoCam>" + cam + "</NoCam><Port>1500</Port><Dome_IP>"
-                + ip + "</Dome_IP><Dome_Port>8000</Dome_Port><Dome_User>admin</Dome_User><Dome_Pwd>admin</Dome_Pwd></Rail>";
+            return new[] { ip, "02:00:00:00:00:0" + cam, "0", cam.ToString(), "1500", ip, "8000", "admin", "admin" };
         }
 
         /// <summary>Moves the joystick and lets timer_Joystick poll it.</summary>

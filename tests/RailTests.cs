@@ -75,10 +75,7 @@ namespace ObteVan.Tests
         static void Run(string[] rails, Action<frm_Main, DataGridView> steps)
         {
             Appli.Reset();
-            new XDocument(new XElement("Raildome", rails.Select(r => r.Split(' ')).Select(w => new XElement("Rail",
-                new XElement("IP", w[0]), new XElement("MAC", w[1]), new XElement("Defaut", "0"), new XElement("NoCam", w[2]),
-                new XElement("Port", w[3]), new XElement("Dome_IP", ""), new XElement("Dome_Port", ""),
-                new XElement("Dome_User", ""), new XElement("Dome_Pwd", ""))))).Save(Path.Combine(Appli.Dir, "rails_param.xml"));
+            Appli.Rails(rails.Select(r => r.Split(' ')).Select(w => new[] { w[0], w[1], "0", w[2], w[3], "", "", "", "" }).ToArray());
             Appli.Run(f => steps(f, Appli.Get<DataGridView>(f, "dtg_ListeRails")));
         }
 

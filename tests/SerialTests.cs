@@ -55,12 +55,6 @@ namespace ObteVan.Tests
                 Port, pupitre, autoRcom, autoCheck, intervalle));
         }
 
-        // Shows a tab of the main window, as a click on it does (buttons only click when shown).
-        static void Tab(frm_Main f, string page)
-        {
-            Appli.Get<TabControl>(f, "tab_FreeMtion").SelectedTab = Appli.Get<TabPage>(f, page);
-        }
-
         // Arguments of the running hub whose arguments name this port, or null.
         static string Hub(string port)
         {
@@ -77,7 +71,7 @@ namespace ObteVan.Tests
             var valeurs = new object[] { Port, 19200, Parity.Even, StopBits.Two };
             Appli.Run(f =>
             {
-                Tab(f, "tab_PortsSerie");
+                Appli.Tab(f, "tab_PortsSerie");
                 for (int i = 0; i < 4; i++)
                 {
                     // Chosen as a user does: the binding takes the value when the focus moves on.
@@ -95,7 +89,7 @@ namespace ObteVan.Tests
             });
             Appli.Run(f =>
             {
-                Tab(f, "tab_PortsSerie");
+                Appli.Tab(f, "tab_PortsSerie");
                 Assert.Equal(valeurs, combos.Select(c => Appli.Get<ComboBox>(f, c).SelectedItem));
                 Appli.Get<Button>(f, "bnt_comport").PerformClick();
                 Appli.Pump(300);
@@ -108,21 +102,20 @@ namespace ObteVan.Tests
         [Fact]
         public void J12_DeskDrivesAndSwitchesRails()
         {
-            File.WriteAllText(Path.Combine(Appli.Dir, "rails_param.xml"), "<Raildome>" + string.Concat(new[] { 2, 3 }.Select(r => string.Format(
-                "<Rail><IP>127.0.0.{0}</IP><MAC>02:00:00:00:00:0{0}</MAC><Defaut>0</Defaut><NoCam>{1}</NoCam><Port>1901</Port><Dome_IP>127.0.0.9</Dome_IP>" +
-                "<Dome_Port>8000</Dome_Port><Dome_User>admin</Dome_User><Dome_Pwd>12345</Dome_Pwd></Rail>", r, r == 2 ? 1 : 12))) + "</Raildome>");
+            Appli.Rails(new[] { 2, 3 }.Select(r => new[] { "127.0.0." + r, "02:00:00:00:00:0" + r, "0", r == 2 ? "1" : "12", "1901",
+                "127.0.0.9", "8000", "admin", "12345" }).ToArray());
             Params(1, 0, 0, 10);
             var log = Path.Combine(Root, "tests/bin/rail.log");
             Appli.Run(f =>
             {
-                Tab(f, "tab_Claviers");
+                Appli.Tab(f, "tab_Claviers");
                 Appli.Get<Button>(f, "btn_configuration_par_defaut").PerformClick();
                 Appli.Answer(DialogResult.OK);
                 Appli.Get<Button>(f, "btn_enregistrer_config_clavier").PerformClick();
-                Tab(f, "tab_Rail");
+                Appli.Tab(f, "tab_Rail");
                 Appli.Get<Button>(f, "btn_Charger_Configs_Rails").PerformClick();
                 Appli.Raise(Appli.Get<DataGridView>(f, "dtg_ListeRails"), "OnCellContentClick", new DataGridViewCellEventArgs(10, 0));
-                Tab(f, "tab_PortsSerie");
+                Appli.Tab(f, "tab_PortsSerie");
                 Appli.Get<Button>(f, "bnt_comport").PerformClick();
                 int avant = File.ReadAllLines(log).Length;
                 Desk("[S+30]");
@@ -150,7 +143,7 @@ namespace ObteVan.Tests
                 var stubs = Path.Combine(Root, "stubs");
                 var paire = Appli.Get<Label>(f, "lbl_Ports_Virtualises");
                 var hub = f.StatusBar.BarItems[0];
-                Tab(f, "tab_PortsSerie");
+                Appli.Tab(f, "tab_PortsSerie");
                 // Under Mono an empty listen port fails validation and the window then refuses to close.
                 Appli.Get<ComboBox>(f, "portNameComboBox").SelectedItem = Port;
                 Appli.Get<TextBox>(f, "txt_Repertoire_com0com").Text = stubs;
@@ -204,11 +197,11 @@ namespace ObteVan.Tests
                 Appli.Raise(intervalle, "OnKeyPress", touche);
                 Assert.True(touche.Handled);
                 intervalle.Text = "1";
-                Tab(f, "tab_Param");
+                Appli.Tab(f, "tab_Param");
                 Appli.Get<Button>(f, "btn_Enreg_Params_Auto_COM").PerformClick();
                 Assert.True(check.Enabled && check.Interval == 1000);
                 Assert.Equal(" Ecoute...", SerialPortManager.Etat_Ecoute_COM);
-                Tab(f, "tab_PortsSerie");
+                Appli.Tab(f, "tab_PortsSerie");
                 Appli.Get<Button>(f, "btn_stop_com").PerformClick();
                 Assert.Equal(" Stop...", SerialPortManager.Etat_Ecoute_COM);
                 Appli.Pump(1500);

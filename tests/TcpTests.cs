@@ -34,15 +34,10 @@ namespace ObteVan.Tests
             Clavier_TCP.Etat_trame_2part_GET = Clavier_TCP.Etat_trame_2part_SET = false;
         }
 
-        static void Tab(frm_Main f, string tab)
-        {
-            Appli.Get<TabControl>(f, "tab_FreeMtion").SelectedTab = Appli.Get<TabPage>(f, tab);
-        }
-
         // "Liste interfaces", then the state button of veth0's row; returns the row.
         static int ChooseVeth(frm_Main f)
         {
-            Tab(f, "tab_Claviers_TCP");
+            Appli.Tab(f, "tab_Claviers_TCP");
             Appli.Get<Button>(f, "btn_Recherche_Interfaces_Reseau").PerformClick();
             var grid = Appli.Get<DataGridView>(f, "dtg_Interfaces_Reseau");
             int row = grid.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[1].Value == "veth0").Index;
@@ -125,7 +120,7 @@ namespace ObteVan.Tests
             Appli.Reset();
             Appli.Run(f =>
             {
-                Tab(f, "tab_Claviers_TCP");
+                Appli.Tab(f, "tab_Claviers_TCP");
                 Assert.Equal(Far, Search(f, "Rail_TCP", FarMac));
                 Assert.Equal("DESTINATION", Clavier_TCP.TCP_Source_Destination);
                 Assert.Equal(Far, Clavier_TCP.IP_Camera_Destination);
@@ -145,7 +140,7 @@ namespace ObteVan.Tests
             Appli.Reset();
             Appli.Run(f =>
             {
-                Tab(f, "tab_Claviers_TCP");
+                Appli.Tab(f, "tab_Claviers_TCP");
                 var port = Appli.Get<TextBox>(f, "txt_Port_Ecoute_TCP");
                 var http = Appli.Get<TextBox>(f, "txt_Port_Ecoute_HTTP_TCP");
                 var scan = Appli.Get<CheckBox>(f, "chk_Scan_Demarrage_Actif");
@@ -170,7 +165,7 @@ namespace ObteVan.Tests
                 Assert.Equal(new[] { "8000", "80", Far }, new[] { port.Text, http.Text, Appli.Get<TextBox>(f, "txt_IP_Rail_Destination").Text });
                 Assert.True(scan.Checked);
                 Assert.Equal("DESTINATION", Clavier_TCP.TCP_Source_Destination);
-                Tab(f, "tab_Param");
+                Appli.Tab(f, "tab_Param");
                 Appli.Get<RadioButton>(f, "rad_TCP").PerformClick();
             });
             string xml = Path.Combine(Appli.Dir, "profil_capture_tcp.xml");
@@ -178,7 +173,7 @@ namespace ObteVan.Tests
             Appli.Run(f =>
             {
                 Assert.Equal(Far, Appli.Get<TextBox>(f, "txt_IP_Rail_Destination").Text);
-                Tab(f, "tab_Param");
+                Appli.Tab(f, "tab_Param");
                 Appli.Get<RadioButton>(f, "rad_Joystick").PerformClick();
             });
             Assert.Contains("<IP>" + Far + "</IP>", File.ReadAllText(xml));
@@ -190,7 +185,7 @@ namespace ObteVan.Tests
         public void J20_Capture_DrivesTheActiveRail_UntilStopped()
         {
             Appli.Reset();
-            File.WriteAllText(Path.Combine(Appli.Dir, "rails_param.xml"), "<Raildome><Rail><IP>127.0.0.2</IP><MAC>02:00:00:00:00:02</MAC><Defaut>0</Defaut><NoCam>1</NoCam><Port>1500</Port><Dome_IP/><Dome_Port/><Dome_User/><Dome_Pwd/></Rail></Raildome>");
+            Appli.Rails(new[] { "127.0.0.2", "02:00:00:00:00:02", "0", "1", "1500", "", "", "", "" });
             File.WriteAllText(Path.Combine(Appli.Dir, "profil_capture_tcp.xml"), "<Capture_TCP><Profil><MAC>" + FarMac + "</MAC><IP>" + Far + "</IP><Port>8000</Port><Port_HTTP>80</Port_HTTP><Source_Destination>DESTINATION</Source_Destination><Recherche_Auto_Demarrage>0</Recherche_Auto_Demarrage></Profil></Capture_TCP>");
             Appli.Run(f =>
             {
@@ -199,9 +194,9 @@ namespace ObteVan.Tests
                 Appli.Raise(rails, "OnDoubleClick", EventArgs.Empty);
                 Assert.Equal("127.0.0.2", rail.rail_selectionne_ip);
                 ChooseVeth(f);
-                Tab(f, "tab_Param");
+                Appli.Tab(f, "tab_Param");
                 Appli.Get<RadioButton>(f, "rad_TCP").PerformClick();
-                Tab(f, "tab_Claviers_TCP");
+                Appli.Tab(f, "tab_Claviers_TCP");
                 Appli.Pump(200);
                 var log = Appli.Get<TextBox>(f, "txt_Transactions_TCP");
                 Assert.Contains("Capture des paquets TCP en cours", log.Text);
