@@ -219,9 +219,8 @@ namespace ObteVan
             if (m_lUserID < 0)
             {
                 string DVRIPAddress = ObteVan.QuadaZo_funcs.funcs_QuadaZo.liste_Rails[ObteVan.Rail.rail.rail_selectionne, 5];
-                // short.Parse throws on an empty or non-numeric port in the rail list and on
-                // values above 32767.
-                short DVRPortNumber = short.Parse(ObteVan.QuadaZo_funcs.funcs_QuadaZo.liste_Rails[ObteVan.Rail.rail.rail_selectionne, 6]);
+                // int.Parse throws on an empty or non-numeric port in the rail list.
+                int DVRPortNumber = int.Parse(ObteVan.QuadaZo_funcs.funcs_QuadaZo.liste_Rails[ObteVan.Rail.rail.rail_selectionne, 6]);
                 string DVRUserName = ObteVan.QuadaZo_funcs.funcs_QuadaZo.liste_Rails[ObteVan.Rail.rail.rail_selectionne, 7];
                 string DVRPassword = ObteVan.QuadaZo_funcs.funcs_QuadaZo.liste_Rails[ObteVan.Rail.rail.rail_selectionne, 8];
 

@@ -707,7 +707,7 @@ namespace ObteVan
             this.groupBox1.Size = new System.Drawing.Size(600, 105);
             this.groupBox1.TabIndex = 0;
             this.groupBox1.Text = "Paramétrage du virtuel à écouter...";
-            this.portNameComboBox.DataBindings.Add(new System.Windows.Forms.Binding("SelectedItem", this.serialSettingsBindingSource1, "PortName", true));
+            this.portNameComboBox.DataBindings.Add(new System.Windows.Forms.Binding("SelectedItem", this.serialSettingsBindingSource1, "PortName", true) { DataSourceNullValue = "" });
             this.portNameComboBox.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.portNameComboBox.FormattingEnabled = true;
             this.portNameComboBox.Location = new System.Drawing.Point(15, 25);

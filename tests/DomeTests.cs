@@ -119,7 +119,8 @@ namespace ObteVan.Tests
             });
         }
 
-        // Connect_Dome: logout refused while the live view runs, logout, failed login; no dome in the row.
+        // Connect_Dome: logout refused while the live view runs, logout, login on a port above 32767,
+        // failed login; no dome in the row.
         [Fact]
         public void ConnectDome_LogoutAndLoginBranches()
         {
@@ -134,10 +135,21 @@ namespace ObteVan.Tests
                 Assert.Equal("Please stop live view firstly", Appli.Messages.Last());
                 Assert.Equal(user, Appli.Get<int>(f, "m_lUserID"));
 
-                typeof(frm_Main).GetField("m_lRealHandle", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, -1);
+                Action logout = () =>
+                {
+                    typeof(frm_Main).GetField("m_lRealHandle", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, -1);
+                    connexion.PerformClick();
+                    Sdk("NET_DVR_Logout user=" + user);
+                    Assert.Equal(-1, Appli.Get<int>(f, "m_lUserID"));
+                };
+                logout();
+
+                // A port above 32767 reaches the login call as given.
+                funcs_QuadaZo.liste_Rails[0, 6] = "40000";
                 connexion.PerformClick();
-                Sdk("NET_DVR_Logout user=" + user);
-                Assert.Equal(-1, Appli.Get<int>(f, "m_lUserID"));
+                Sdk("NET_DVR_Login_V30 127.0.0.64:40000 user=admin");
+                user = Appli.Get<int>(f, "m_lUserID");
+                logout();
 
                 funcs_QuadaZo.liste_Rails[0, 6] = "0";
                 connexion.PerformClick();
@@ -428,7 +440,8 @@ namespace ObteVan.Tests
         }
 
         // J27: Quitter stops listening to the COM port, the hub and the dome (live view, logout,
-        // SDK cleanup), then the program exits.
+        // SDK cleanup), then the program exits; so does a user close (the close message), even
+        // after the serial tab was shown with no port chosen.
         [Fact]
         public void Quitter_StopsListeningHubAndDomeThenExits()
         {
@@ -446,6 +459,19 @@ namespace ObteVan.Tests
             });
             Assert.Equal(" Stop...", SerialPortManager.Etat_Ecoute_COM);
             Assert.Equal("Arrêté.", funcs_QuadaZo.Etat_Hub4com);
+
+            Appli.Run(f =>
+            {
+                Appli.Tab(f, "tab_PortsSerie");
+                Assert.Null(Appli.Get<ComboBox>(f, "portNameComboBox").SelectedItem);
+                funcs_QuadaZo.Etat_Hub4com = "";
+                typeof(Form).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(f, new object[] { Message.Create(f.Handle, 0x10, IntPtr.Zero, IntPtr.Zero) });
+                bool closed = f.IsDisposed;
+                f.Dispose(); // ends this run even when the close was refused
+                Assert.True(closed, "the window stays open");
+                Assert.Equal("Arrêté.", funcs_QuadaZo.Etat_Hub4com);
+            });
         }
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -114,6 +115,20 @@ namespace ObteVan.Tests
             t.Start();
         }
 
+        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string name);
+        [DllImport("libX11.so.6")] static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11.so.6")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [DllImport("libX11.so.6")] static extern int XChangeProperty(IntPtr display, IntPtr w, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int n);
+        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>Gives this window the focus as a window manager does (_NET_ACTIVE_WINDOW on the root).</summary>
+        static void Focus(IntPtr window)
+        {
+            var x = XOpenDisplay(null);
+            XChangeProperty(x, XDefaultRootWindow(x), XInternAtom(x, "_NET_ACTIVE_WINDOW", false), (IntPtr)33, 32, 0, ref window, 1);
+            XCloseDisplay(x);
+        }
+
         static void Select9()
         {
             rail.rail_selectionne_ip = "127.0.0.9";
@@ -204,7 +219,8 @@ namespace ObteVan.Tests
         }
 
         // J6: the edit button, a new IP and Yes send the IP frame then the restart frame to the
-        // rail's address and discovery port, and the grid shows the new IP; Annuler sends nothing.
+        // rail's address and discovery port, the grid shows the new IP and the waiting window is
+        // gone; Annuler sends nothing.
         [Fact]
         public void EditButton_ChangesRailIp_CancelChangesNothing()
         {
@@ -212,13 +228,14 @@ namespace ObteVan.Tests
                 Run(new[] { R2, R9 }, (f, g) =>
                 {
                     Action<frm_Adresse_IP, string> type = (d, ip) => { var p = ip.Split('.'); for (int i = 0; i < 4; i++) Text(d, "txt_New_IP_" + (i + 1), p[i]); };
-                    When<frm_Adresse_IP>(d => { type(d, "127.0.0.4"); Appli.Answer(DialogResult.Yes); Click(d, "btn_Valider"); });
+                    When<frm_Adresse_IP>(d => { Focus(d.Handle); type(d, "127.0.0.4"); Appli.Answer(DialogResult.Yes); Click(d, "btn_Valider"); Focus(IntPtr.Zero); });
                     Cell(g, 13, 1);
                     Assert.Equal(new[] {
                         "FF560502000000000961646D696E0061646D696E009563038000005000000400007F0101A8C000FFFFFF5553522D4B3200000000000000000000"
                         + "61646D696E0061646D696E000000008C02000000000900000000000000007A",
                         "FF130202000000000961646D696E0061646D696E0032" }, fake.Frames(2));
                     Assert.Equal("127.0.0.4", Row(g, 1)[1]);
+                    Assert.Empty(Application.OpenForms.OfType<Dialogues.frm_Messages>());
                     When<frm_Adresse_IP>(d => { type(d, "127.0.0.5"); Click(d, "btn_Annuler"); });
                     Cell(g, 13, 1);
                     Assert.Equal("127.0.0.4", Row(g, 1)[1]);

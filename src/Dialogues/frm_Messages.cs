@@ -27,5 +27,12 @@ namespace ObteVan.Dialogues
             // Rail.cs shows this window and then blocks the UI thread: draw it as soon as it is shown.
             Shown += delegate { Refresh(); };
         }
+
+        // Mono ignores the close message of a form while another form's modal loop runs, and
+        // rail.Modif_IP_Rail runs inside frm_Adresse_IP's: the message closes this window itself.
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == 0x10) Dispose(); else base.WndProc(ref m);
+        }
     }
 }
