@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -19,6 +20,14 @@ namespace ObteVan.Tests
     public static class Appli
     {
         public static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
+
+        // The X11 calls with which tests set a window's property as a window manager does (the
+        // test display has none).
+        [DllImport("libX11.so.6")] public static extern IntPtr XOpenDisplay(string name);
+        [DllImport("libX11.so.6")] public static extern IntPtr XDefaultRootWindow(IntPtr d);
+        [DllImport("libX11.so.6")] public static extern IntPtr XInternAtom(IntPtr d, string name, bool onlyIfExists);
+        [DllImport("libX11.so.6")] public static extern int XChangeProperty(IntPtr d, IntPtr w, IntPtr prop, IntPtr type, int format, int mode, IntPtr[] data, int n);
+        [DllImport("libX11.so.6")] public static extern int XCloseDisplay(IntPtr d);
 
         /// <summary>Removes the settings the program writes, so it starts from its defaults.</summary>
         public static void Reset()

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using ObteVan.Port_Serie;
@@ -336,11 +335,6 @@ namespace ObteVan.Tests
             });
         }
 
-        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string name);
-        [DllImport("libX11.so.6")] static extern IntPtr XInternAtom(IntPtr d, string name, bool onlyIfExists);
-        [DllImport("libX11.so.6")] static extern int XChangeProperty(IntPtr d, IntPtr w, IntPtr prop, IntPtr type, int format, int mode, IntPtr[] data, int n);
-        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr d);
-
         /// <summary>
         /// Does what a window manager does when the window is minimised (the test display has
         /// none): marks it hidden in _NET_WM_STATE; once the window has taken the state, clears
@@ -352,10 +346,10 @@ namespace ObteVan.Tests
             var w = (IntPtr)hwnd.GetType().GetField("whole_window", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(hwnd);
             foreach (var state in new[] { "_NET_WM_STATE_HIDDEN", null })
             {
-                var d = XOpenDisplay(null);
-                var atoms = state == null ? new IntPtr[0] : new[] { XInternAtom(d, state, false) };
-                XChangeProperty(d, w, XInternAtom(d, "_NET_WM_STATE", false), (IntPtr)4, 32, 0, atoms, atoms.Length);
-                XCloseDisplay(d);
+                var d = Appli.XOpenDisplay(null);
+                var atoms = state == null ? new IntPtr[0] : new[] { Appli.XInternAtom(d, state, false) };
+                Appli.XChangeProperty(d, w, Appli.XInternAtom(d, "_NET_WM_STATE", false), (IntPtr)4, 32, 0, atoms, atoms.Length);
+                Appli.XCloseDisplay(d);
                 Appli.Pump(300);
             }
         }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -115,18 +114,12 @@ namespace ObteVan.Tests
             t.Start();
         }
 
-        [DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string name);
-        [DllImport("libX11.so.6")] static extern IntPtr XDefaultRootWindow(IntPtr display);
-        [DllImport("libX11.so.6")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
-        [DllImport("libX11.so.6")] static extern int XChangeProperty(IntPtr display, IntPtr w, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int n);
-        [DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr display);
-
         /// <summary>Gives this window the focus as a window manager does (_NET_ACTIVE_WINDOW on the root).</summary>
         static void Focus(IntPtr window)
         {
-            var x = XOpenDisplay(null);
-            XChangeProperty(x, XDefaultRootWindow(x), XInternAtom(x, "_NET_ACTIVE_WINDOW", false), (IntPtr)33, 32, 0, ref window, 1);
-            XCloseDisplay(x);
+            var x = Appli.XOpenDisplay(null);
+            Appli.XChangeProperty(x, Appli.XDefaultRootWindow(x), Appli.XInternAtom(x, "_NET_ACTIVE_WINDOW", false), (IntPtr)33, 32, 0, new[] { window }, 1);
+            Appli.XCloseDisplay(x);
         }
 
         static void Select9()
