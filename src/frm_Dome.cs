@@ -231,11 +231,10 @@ namespace ObteVan
 
             if( !bloc_ip.Equals( "" ) )
             {
-                // Only digits reach int.Parse because the KeyPress handler drops other keys, and
-                // MaxLength 3 keeps the value under 1000.
-                num_bloc = int.Parse( bloc_ip );
-
-                if( (num_bloc >= 0) && 
+                // Typed keys are digits only (KeyPress), but pasted text is not: anything that is
+                // not a number is invalid. MaxLength 3 keeps the value under 1000.
+                if( int.TryParse( bloc_ip, out num_bloc ) &&
+                    (num_bloc >= 0) && 
                     (num_bloc <= 255 ) )
                 {
                     valide = true;
@@ -337,11 +336,11 @@ namespace ObteVan
 
             if( txt_PortDome.TextLength > 0 )
             {
-                // MaxLength 5 and the digit filter limit the text to 0..99999. The range check
-                // then rejects 0 and anything above 65535.
-                double  Port_Local = double.Parse( txt_PortDome.Text );
+                // MaxLength 5 limits the text to 0..99999; pasted text that is not a number is
+                // invalid. The range check then rejects 0 and anything above 65535.
+                int     Port_Local;
 
-                if( (Port_Local > 0) && (Port_Local <= 65535 ) )
+                if( int.TryParse( txt_PortDome.Text, out Port_Local ) && (Port_Local > 0) && (Port_Local <= 65535 ) )
                 {
                     Port_Ok = true;
                 }
@@ -409,9 +408,10 @@ namespace ObteVan
                     break;
 
                 case DialogResult.No:
-                    // Clearing dome_IP makes a later Annuler wipe the rail's dome columns. Port,
-                    // user and password stay in the statics.
-                    dome_IP = "";
+                    // dome_IP goes back to the rail's stored dome, so a later Annuler wipes the
+                    // rail's dome columns only when it has none. Port, user and password stay in
+                    // the statics.
+                    dome_IP = ObteVan.QuadaZo_funcs.funcs_QuadaZo.liste_Rails[idx_Rail, 5];
                     break;
             }
         } // btn_Valider_Click

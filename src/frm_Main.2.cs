@@ -454,11 +454,12 @@ namespace ObteVan
 				// selectionner le rail
 				else if (e.ColumnIndex == no_col_select_rail && e.RowIndex >= 0)
 				{
-        			// The value taken here is column 3, which holds the camera number; it must
-        			// parse as an integer or int.Parse throws.
-        			int find_port = int.Parse(dtg_ListeRails.Rows[e.RowIndex].Cells[3].Value.ToString());
+        			// The value taken here is column 3, which holds the camera number; a value
+        			// that is not an integer selects nothing.
+        			int find_port;
 					
-					Bascule_Rail_Defaut(find_port);
+					if (int.TryParse(dtg_ListeRails.Rows[e.RowIndex].Cells[3].Value.ToString(), out find_port))
+						Bascule_Rail_Defaut(find_port);
 				}
 				
 				// modifier l'adresse IP

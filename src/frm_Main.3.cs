@@ -47,9 +47,9 @@ namespace ObteVan
 			for (int i = 0; i < dtg_ListeRails.RowCount; i++)
             {
 				Console.WriteLine("cam: {0} {1}", dtg_ListeRails.Rows[i].Cells[3].Value, id_rail_selectionne);
-				// Column 3 must hold an integer in every row checked before a match. A non-numeric
-				// value throws here and aborts the whole switch.
-				if (Int32.Parse(dtg_ListeRails.Rows[i].Cells[3].Value.ToString()) == id_rail_selectionne)
+				// A row whose column 3 is not an integer is skipped.
+				int no_cam_ligne;
+				if (Int32.TryParse(dtg_ListeRails.Rows[i].Cells[3].Value.ToString(), out no_cam_ligne) && no_cam_ligne == id_rail_selectionne)
                 {
 					dtg_ListeRails.Rows[i].Cells[9].Value = "1";
 			        string nom = dtg_ListeRails.Rows[i].Cells[0].Value.ToString();
@@ -93,6 +93,7 @@ namespace ObteVan
 			        return;
 			    }
 			    m_lRealHandle = -1;
+			    CHCNetSDK.NET_DVR_Logout(m_lUserID);
 			    m_lUserID = -1;
 			}
 

@@ -102,13 +102,13 @@ namespace ObteVan
             // + Font col 2
             DataGridViewCell cell2 = dtg_Interfaces_Reseau.Rows[e.RowIndex].Cells[1];
             cell2.Style.Alignment = DataGridViewContentAlignment.MiddleLeft;
-            // A new Font is created for every painted cell, on every repaint.
-            cell2.Style.Font = new Font("Arial", 12, FontStyle.Regular, GraphicsUnit.Pixel);
+            // The Font is created once per cell, at its first repaint.
+            if (cell2.Style.Font == null) { cell2.Style.Font = new Font("Arial", 12, FontStyle.Regular, GraphicsUnit.Pixel); }
 
             // + Font col 3
             DataGridViewCell cell3 = dtg_Interfaces_Reseau.Rows[e.RowIndex].Cells[2];
             cell3.Style.Alignment = DataGridViewContentAlignment.MiddleLeft;
-            cell3.Style.Font = new Font("Arial", 12, FontStyle.Bold, GraphicsUnit.Pixel);
+            if (cell3.Style.Font == null) { cell3.Style.Font = new Font("Arial", 12, FontStyle.Bold, GraphicsUnit.Pixel); }
 
             if (e.ColumnIndex == idx_column_button && e.RowIndex >= 0){
 
@@ -273,6 +273,9 @@ namespace ObteVan
         /*********************************************/
         private void rad_Joystick_CheckedChanged(object sender, EventArgs e) {
 
+            // Only the button being checked applies its mode, not the one being unchecked.
+            if (!rad_Joystick.Checked) { return; }
+
             funcs_QuadaZo.Utilisation_Pupitre = 0;
             funcs_QuadaZo.xml_Ecriture_Params_FreeMotion("Parametres");
 
@@ -289,6 +292,9 @@ namespace ObteVan
         /*********************************************/
         private void rad_Pupitre_CheckedChanged(object sender, EventArgs e) {
 
+            // Only the button being checked applies its mode, not the one being unchecked.
+            if (!rad_Pupitre.Checked) { return; }
+
             funcs_QuadaZo.Utilisation_Pupitre = 1;
             funcs_QuadaZo.xml_Ecriture_Params_FreeMotion("Parametres");
 
@@ -302,6 +308,9 @@ namespace ObteVan
         /* Routage TCP                                 */
         /*********************************************/
         private void rad_TCP_CheckedChanged(object sender, EventArgs e) {
+
+            // Only the button being checked applies its mode, not the one being unchecked.
+            if (!rad_TCP.Checked) { return; }
 
             funcs_QuadaZo.Utilisation_Pupitre = 2;
             funcs_QuadaZo.xml_Ecriture_Params_FreeMotion("Parametres");

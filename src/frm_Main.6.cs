@@ -153,11 +153,12 @@ namespace ObteVan
 
         private void txt_Port_Ecoute_TCP_TextChanged(object sender, EventArgs e)
         {
-            if (txt_Port_Ecoute_TCP.Text != "")
+            // Text that is not a number (empty, or pasted: the key filter only blocks typed
+            // characters) leaves the previous value in place.
+            int port;
+            if (int.TryParse(txt_Port_Ecoute_TCP.Text, out port))
             {
-                // int.Parse throws if pasted text contains non-digits or exceeds int range; the
-                // key filter only blocks typed characters.
-                ObteVan.Clavier.Clavier_TCP.Port_Camera_Destination = int.Parse(txt_Port_Ecoute_TCP.Text);
+                ObteVan.Clavier.Clavier_TCP.Port_Camera_Destination = port;
             }
 
 
@@ -189,10 +190,11 @@ namespace ObteVan
 
         private void txt_Port_Ecoute_HTTP_TCP_TextChanged(object sender, EventArgs e)
         {
-            if (txt_Port_Ecoute_HTTP_TCP.Text != "")
+            // Same parse rule as the TCP port: text that is not a number leaves the previous value.
+            int port;
+            if (int.TryParse(txt_Port_Ecoute_HTTP_TCP.Text, out port))
             {
-                // Same parse rule as the TCP port: empty text leaves the previous value in place.
-                ObteVan.Clavier.Clavier_TCP.Port_Camera_Destination_Http = int.Parse(txt_Port_Ecoute_HTTP_TCP.Text);
+                ObteVan.Clavier.Clavier_TCP.Port_Camera_Destination_Http = port;
             }
         }
 
@@ -407,12 +409,14 @@ namespace ObteVan
             {
                 iLastErr = CHCNetSDK.NET_DVR_GetLastError();
                 str = "NET_DVR_GetDVRConfig échoué, code Erreur= " + iLastErr; //NET_DVR_GET_PTZSCOPE failed, output the error code
+                Marshal.FreeHGlobal(ptrPtzScope);
                 MessageBox.Show(str);
                 return;
             }
             else
             {
                 m_struPtzCfg1 = (CHCNetSDK.NET_DVR_PTZSCOPE)Marshal.PtrToStructure(ptrPtzScope, typeof(CHCNetSDK.NET_DVR_PTZSCOPE));
+                Marshal.FreeHGlobal(ptrPtzScope);
                 ushort wZoomPosTemp;
 
                 // The SDK field holds the zoom as hex-coded decimal digits, so it is printed in
@@ -438,12 +442,14 @@ namespace ObteVan
             {
                 iLastErr = CHCNetSDK.NET_DVR_GetLastError();
                 str = "NET_DVR_GetDVRConfig échoué, code erreur =" + iLastErr; //NET_DVR_GET_PTZPOS失败，错误号:NET_DVR_GET_PTZPOS=293；
+                Marshal.FreeHGlobal(ptrPtzPos);
                 MessageBox.Show(str);
                 return;
             }
             else
             {
                 m_struPtzCfg = (CHCNetSDK.NET_DVR_PTZPOS)Marshal.PtrToStructure(ptrPtzPos, typeof(CHCNetSDK.NET_DVR_PTZPOS));//将空间数据类型客户端规定的CHCNetSDK.NET_DVR_PTZPOS型
+                Marshal.FreeHGlobal(ptrPtzPos);
                 
                 ushort wZoomPosTemp;
                 // Same hex-digit decoding as the zoom range: raw 0x0250 becomes "250", then 250 *
@@ -740,9 +746,9 @@ namespace ObteVan
                 MessageBox.Show(str);
                 return;
             }
-            // Both handles are reset without logging out, so the next connection logs in again
-            // while the previous session is left open on the device.
+            // The session is closed on the device too, so the next connection logs in again.
             m_lRealHandle = -1;
+            CHCNetSDK.NET_DVR_Logout(m_lUserID);
             m_lUserID = -1;
 
             // Refresh clears the last frame left in the preview window.
@@ -771,9 +777,9 @@ namespace ObteVan
                 //将要设置预置点的名称显示到界面上
                 byte[] bytePreSetName = System.Text.Encoding.Default.GetBytes(PreSetName.Text);
                 m_struPreSetCfg[PreSetNo].byName = new byte[32];
-                // A name longer than 32 bytes in the default encoding makes CopyTo throw; shorter
+                // A name longer than 32 bytes in the default encoding is cut at 32 bytes; shorter
                 // names stay zero padded.
-                bytePreSetName.CopyTo(m_struPreSetCfg[PreSetNo].byName, 0);
+                Array.Copy(bytePreSetName, m_struPreSetCfg[PreSetNo].byName, Math.Min(bytePreSetName.Length, 32));
                 //将预置点的名字由串转换为byte型存于m_struPreSetCfg[iPreSet].byName中
 
                 Marshal.StructureToPtr(m_struPreSetCfg[PreSetNo], ptrPreSetCfg, false);
@@ -781,6 +787,7 @@ namespace ObteVan
                 {
                     iLastErr = CHCNetSDK.NET_DVR_GetLastError();
                     str = "NET_DVR_SetDVRConfig échoué, code erreur = " + iLastErr; //设置预置点参数失败
+                    Marshal.FreeHGlobal(ptrPreSetCfg);
                     MessageBox.Show(str);
                     return;
                 }

@@ -243,6 +243,8 @@ namespace ObteVan
                 m_lUserID = -1;
                 stopLiveView();
                 ConnexionAuto_Dome();
+                // Its live view has moved back here: the closed dialog is released.
+                PleinEcran.Dispose();
             }
         }
         #endregion

@@ -374,10 +374,13 @@ namespace ObteVan
                     }
                 }
 
-                // The buttons are set before the start is attempted. If no interface is selected
-                // or the capture throws, they still show listening as started.
-                btn_Demarrer_Ecoute_TCP.Enabled = false;
-                btn_Arreter_Ecoute_TCP.Enabled = true;
+                // The buttons are set before the start is attempted, only when an interface is
+                // selected; if the capture throws, Maj_Etat_Ecoute_TCP sets them back.
+                if (Clavier_TCP.idx_Interface > -1)
+                {
+                    btn_Demarrer_Ecoute_TCP.Enabled = false;
+                    btn_Arreter_Ecoute_TCP.Enabled = true;
+                }
                 Maj_Etat_Ecoute_TCP("Demarrer");
             }
 
@@ -514,7 +517,8 @@ namespace ObteVan
 
                 if (mon_joystick_GUI != Guid.Empty)
                 {
-	                // Instantiate the joystick.
+	                // Instantiate the joystick, releasing the one of an earlier pass.
+                    if (HID.HID_Joy.joystick != null) { HID.HID_Joy.joystick.Unacquire(); HID.HID_Joy.joystick.Dispose(); }
                     SharpDX.DirectInput.DirectInput directInput = new SharpDX.DirectInput.DirectInput();
                     HID.HID_Joy.joystick = new SharpDX.DirectInput.Joystick(directInput, mon_joystick_GUI);
 
@@ -558,7 +562,7 @@ namespace ObteVan
                     else if (timer_vcom_running == 0)
                     {
                         pic_Ecouter_PortCOM.BackgroundImage = Properties.Resources.inactif;
-                        lbl_Etat_Hub.Text = Const_String.const_str.str_Etat_Port +
+                        lbl_Etat_Ecoute_Port_COM.Text = Const_String.const_str.str_Etat_Port +
                                             " [" + funcs_QuadaZo.V_COM_Ecoute + "] - " +
                                             Const_String.const_str.str_Etat_Arrete;
 
@@ -696,7 +700,8 @@ namespace ObteVan
             if (Etat_TCP.Equals("Demarrer"))
             {
                 // idx_Interface of -1 means no capture interface is chosen, so nothing is started
-                // or stopped. Any exception from starting or stopping is swallowed here.
+                // or stopped. A start that throws sets the buttons back and says why; an exception
+                // from stopping is swallowed here.
                 if (Clavier_TCP.idx_Interface > -1)
                 {
                     try
@@ -705,8 +710,11 @@ namespace ObteVan
                         btn_Arreter_Ecoute_TCP.Enabled = true;
                         Demarrer_Capture_TCP(Clavier_TCP.idx_Interface);
                     }
-                    catch
+                    catch (Exception ex)
                     {
+                        btn_Demarrer_Ecoute_TCP.Enabled = true;
+                        btn_Arreter_Ecoute_TCP.Enabled = false;
+                        MessageBox.Show(ex.Message, "Erreur", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
             }

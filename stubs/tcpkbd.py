@@ -21,7 +21,8 @@ def ptz(kind, n, split=False):
     # The same frame in two segments, the token in the second one.
     return (80, [http("/onvif/ptz_service", head), txt(tail)])
 
-# Port 8000: binary frames; port 80: HTTP and ONVIF. Each entry gives (port, [segments]).
+# Port 8000: binary frames; port 80: HTTP, ONVIF and the HTTP keyboard's binary preset frames (call2,
+# set2). Each entry gives (port, [segments]).
 KEYS = {
     "focus+": lambda n: (8000, [frame(PAD + "010000000E")]),
     "focus+up": lambda n: (8000, [frame(PAD + "01FFFFFFF1")]),
@@ -29,12 +30,12 @@ KEYS = {
     "focus-up": lambda n: (8000, [frame(PAD + "01FFFFFFF2")]),
     "call": lambda n: (8000, [frame(PAD + "8CE748952B5200000000000100000027000000" + "%02X" % n)]),
     "set": lambda n: (8000, [frame(PAD + "8CE748952B5200000000000100000008000000" + "%02X" % n)]),
-    "call2": lambda n: (8000, [frame(PAD + "F01898EB49C000000000000100000027000000" + "%02X" % n)]),
-    "set2": lambda n: (8000, [frame(PAD + "F01898EB49C000000000000100000008000000" + "%02X" % n)]),
     # The program looks for these markers at fixed places counted from the start of the TCP header
     # (20 bytes: start.sh turns TCP timestamps off on both sides).
     "goto-cx": lambda n: (8000, [frame("11" * 38 + "002700" + "0000%02X" % n)]),
     "set-cx": lambda n: (8000, [frame("11" * 32 + "000000010068000000" + "%02X0000" % n)]),
+    "call2": lambda n: (80, [frame(PAD + "F01898EB49C000000000000100000027000000" + "%02X" % n)]),
+    "set2": lambda n: (80, [frame(PAD + "F01898EB49C000000000000100000008000000" + "%02X" % n)]),
     "http-focus+": lambda n: (80, [http("/ISAPI/PTZCtrl/channels/1/continuous", "<FocusData><focus>-60</focus></FocusData>")]),
     "http-focus-": lambda n: (80, [http("/ISAPI/PTZCtrl/channels/1/continuous", "<FocusData><focus>60</focus></FocusData>")]),
     "http-focus-up": lambda n: (80, [http("/ISAPI/PTZCtrl/channels/1/continuous", "<FocusData><focus>0</focus></FocusData>")]),

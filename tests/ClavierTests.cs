@@ -96,13 +96,13 @@ namespace ObteVan.Tests
         }
 
         // xml_Ecriture_Params_Clavier_DCZ writes the offsets of the orientation (DS-1005-KI: its
-        // own table in both, buttons past 17 blanked); xml_Lecture_Params_Clavier_DCZ puts those of
-        // 0, CAM and the profile's three others (MONITOR/VUE/PAN, MONITOR/AUDIO/RECEIVER, ARR/AV)
-        // in mapping rows 0, 10, 11, 12, 13. Offsets as "HID/VCom".
+        // own HID table, no VCom offsets, buttons past 17 blanked); xml_Lecture_Params_Clavier_DCZ
+        // puts those of 0, CAM and the profile's three others (MONITOR/VUE/PAN,
+        // MONITOR/AUDIO/RECEIVER, ARR/AV) in mapping rows 0, 10, 11, 12, 13. Offsets as "HID/VCom".
         [Theory]
         [InlineData(1, 1, "58/65 59/66 57/64 60/38 61/39", "87")]
         [InlineData(2, 2, "49/35 48/34 50/36 79/62 78/61", "82")]
-        [InlineData(3, 1, "58/58 59/59 63/63 64/64 /", "")]
+        [InlineData(3, 1, "58/ 59/ 63/ 64/ /", "")]
         public void Keyboard_SavedOffsetsFillMappingRows(int profile, int orientation, string rows, string last)
         {
             Appli.Run(f =>

@@ -164,7 +164,8 @@ namespace ObteVan.Tests
             });
         }
 
-        // J4: down then up swap two rows; a camera number typed in its cell selects that row's rail.
+        // J4: down then up swap two rows; a camera number typed in its cell selects that row's rail,
+        // one that is not a number none.
         [Fact]
         public void UpDownSwapRows_EditedCameraNumberSelects()
         {
@@ -183,6 +184,13 @@ namespace ObteVan.Tests
                 Cell(g, 10, 1);
                 Assert.Equal("127.0.0.3", rail.rail_selectionne_ip);
                 Assert.Equal(Const_String.const_str.str_StatusBar_Cell6 + "7.", f.StatusBar.BarItems[5].BarItemText);
+                // A camera number that is not a number selects nothing, and other rows still select.
+                g.Rows[0].Cells[3].Value = "x";
+                Cell(g, 10, 0);
+                Assert.Equal("127.0.0.3", rail.rail_selectionne_ip);
+                Appli.Answer(DialogResult.OK);
+                Cell(g, 10, 1);
+                Assert.Equal(new[] { "0", "1" }, new[] { Row(g, 0)[9], Row(g, 1)[9] });
             });
         }
 
@@ -253,7 +261,8 @@ namespace ObteVan.Tests
         }
 
         // J7: the dome button opens frm_Dome; a port out of 1..65535 or a user or password under
-        // two characters keeps Valider disabled; Yes stores the dome in the row, saved with the list.
+        // two characters keeps Valider disabled; Yes stores the dome in the row, saved with the list;
+        // No then Annuler keeps it.
         [Fact]
         public void DomeButton_ChecksEntries_StoresDome_SavedWithList()
         {
@@ -278,6 +287,10 @@ namespace ObteVan.Tests
                 Cell(g, 5, 1);
                 Assert.Equal(new[] { false, false, false, false, true }, enabled);
                 Assert.Equal(new[] { "127.0.0.20", "8000", "admin", "12345" }, Row(g, 1).Skip(5).Take(4));
+                // Valider, No, then Annuler keeps the dome stored.
+                When<frm_Dome>(d => { Appli.Answer(DialogResult.No); Click(d, "btn_Valider"); Click(d, "btn_Annuler"); });
+                Cell(g, 5, 1);
+                Assert.Equal(new[] { "127.0.0.20", "8000", "admin", "12345" }, Enumerable.Range(5, 4).Select(c => funcs_QuadaZo.liste_Rails[1, c]));
                 Appli.Answer(DialogResult.Yes);
                 Click(f, "btn_Enreg_Liste_Rails");
                 var saved = XDocument.Load(Path.Combine(Appli.Dir, "rails_param.xml")).Root.Elements("Rail").Last();
@@ -405,9 +418,9 @@ namespace ObteVan.Tests
             Assert.Equal(pos, calculs_trb.Calc_Pos_Lo_Speed(value));
         }
 
-        // calculs_trb: high speed percent to set point, and set point back to a 0..30 position.
+        // calculs_trb: high speed percent to set point, and set point back to a 1..30 position.
         [Theory]
-        [InlineData(0, 127, 0)] [InlineData(50, 357, 15)] [InlineData(55, 372, 16)] [InlineData(100, 587, 30)]
+        [InlineData(0, 127, 1)] [InlineData(50, 357, 15)] [InlineData(55, 372, 16)] [InlineData(100, 587, 30)]
         public void HighSpeed_BothWays(int percent, int value, int pos)
         {
             Assert.Equal(value, calculs_trb.Affecte_Cons_High_Speed(percent));

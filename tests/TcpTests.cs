@@ -180,7 +180,8 @@ namespace ObteVan.Tests
         }
 
         // J20: in TCP mode the capture on veth0 turns the keyboard's frames to the camera into the
-        // active rail's moves and presets; Arreter écoute TCP and a mode switch stop it.
+        // active rail's moves and presets; Arreter écoute TCP and a mode switch stop it, and
+        // leaving TCP mode does not start it again.
         [Fact]
         public void J20_Capture_DrivesTheActiveRail_UntilStopped()
         {
@@ -209,6 +210,12 @@ namespace ObteVan.Tests
                 Appli.Get<Button>(f, "btn_Demarrer_Ecoute_TCP").PerformClick();
                 Assert.Equal(new[] { "stop" }, Send(P + "01FFFFFFF2"));
                 Appli.Get<RadioButton>(f, "rad_Joystick").PerformClick();
+                Assert.Empty(Send(P + "010000000E"));
+                // Stopped in TCP mode, then the joystick mode: the capture is not started again.
+                Appli.Get<RadioButton>(f, "rad_TCP").PerformClick();
+                Appli.Get<Button>(f, "btn_Arreter_Ecoute_TCP").PerformClick();
+                Appli.Get<RadioButton>(f, "rad_Joystick").PerformClick();
+                Assert.True(Appli.Get<Button>(f, "btn_Demarrer_Ecoute_TCP").Enabled);
                 Assert.Empty(Send(P + "010000000E"));
             });
         }
@@ -281,7 +288,8 @@ namespace ObteVan.Tests
         }
 
         // Each frame family: port 8000 (binary frames, preset in the last byte or after a marker at a
-        // fixed place from the TCP header) and port 80 (HTTP, ONVIF: tokens count from 1).
+        // fixed place from the TCP header) and port 80 (the HTTP keyboard's binary preset frames,
+        // HTTP, ONVIF: tokens count from 1).
         [Theory]
         [InlineData(8000, P + "010000000E", "forward")]
         [InlineData(8000, P + "01FFFFFFF1", "stop")]
@@ -289,8 +297,8 @@ namespace ObteVan.Tests
         [InlineData(8000, P + "01FFFFFFF2", "stop")]
         [InlineData(8000, P + "8CE748952B52000000000001000000270000000C", "call 12")]
         [InlineData(8000, P + "8CE748952B52000000000001000000080000000C", "store 12")]
-        [InlineData(8000, P + "F01898EB49C0000000000001000000270000000C", "call 12")]
-        [InlineData(8000, P + "F01898EB49C0000000000001000000080000000C", "store 12")]
+        [InlineData(80, P + "F01898EB49C0000000000001000000270000000C", "call 12")]
+        [InlineData(80, P + "F01898EB49C0000000000001000000080000000C", "store 12")]
         [InlineData(8000, F + F6 + "00270000000C", "call 12")]
         [InlineData(8000, F + "0000000100680000000C0000", "store 12")]
         [InlineData(80, "<FocusData><focus>-60</focus></FocusData>", "forward")]

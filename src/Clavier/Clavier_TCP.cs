@@ -220,14 +220,14 @@ namespace ObteVan.Clavier
 
 
 								// Si Call Preset
-								else if ((dstPort==Port_Camera_Destination) && ((str_hexa.Contains(btn_Call_Preset))) || (dstPort==Port_Camera_Destination) && (str_hexa.Contains(btn_Call_Preset_http)))
+								else if ((dstPort==Port_Camera_Destination) && ((str_hexa.Contains(btn_Call_Preset))) || (dstPort==Port_Camera_Destination_Http) && (str_hexa.Contains(btn_Call_Preset_http)))
 								{
 									// The preset number is the last payload byte, read as hex: a
 									// payload ending in "0C" calls preset 12.
 									rail.Appel_Prepo(int.Parse(str_hexa.Substring(str_hexa.Length-2), System.Globalization.NumberStyles.HexNumber));
 								}
 								// Si Set Preset
-								else if ((dstPort==Port_Camera_Destination) && ((str_hexa.Contains(btn_Set_Preset))) || (dstPort==Port_Camera_Destination) && (str_hexa.Contains(btn_Set_Preset_http)))
+								else if ((dstPort==Port_Camera_Destination) && ((str_hexa.Contains(btn_Set_Preset))) || (dstPort==Port_Camera_Destination_Http) && (str_hexa.Contains(btn_Set_Preset_http)))
 								{
 									rail.Enreg_Prepo(int.Parse(str_hexa.Substring(str_hexa.Length-2), System.Globalization.NumberStyles.HexNumber));
 								}

@@ -43,6 +43,7 @@ namespace ObteVan.HID
                     joystickGUID = deviceInstance.InstanceGuid;
                 }
             }
+            directInput.Dispose();
 
             if (joystickGUID == Guid.Empty)
             {
@@ -245,10 +246,15 @@ namespace ObteVan.HID
             uint Accel_vitesse_clav = (uint)Math.Abs(Y);
                 formObject.txt_v_rotX.Text = vitesse_clav.ToString();
                 formObject.txt_v_rotY.Text = Accel_vitesse_clav.ToString();
-                // Diagonals need both axes off centre; otherwise all active diagonal moves are
-                // stopped first and each axis is handled on its own.
+                // Diagonals need both axes off centre, and stop any single-axis move first;
+                // otherwise all active diagonal moves are stopped first and each axis is handled on
+                // its own.
                 if (X != 0 && Y != 0)
                 {
+                    if (droite == 1) { formObject.Mvt_Droite(false, vitesse_clav); droite = 0; }
+                    if (gauche == 1) { formObject.Mvt_Gauche(false, vitesse_clav); gauche = 0; }
+                    if (haut == 1) { formObject.Mvt_Haut(false, Accel_vitesse_clav); haut = 0; }
+                    if (bas == 1) { formObject.Mvt_Bas(false, Accel_vitesse_clav); bas = 0; }
                     if (X < 0 && Y < 0)
                     {
                         formObject.Mvt_Haut_Gauche(true, vitesse_clav);

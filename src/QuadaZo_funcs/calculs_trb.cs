@@ -45,7 +45,7 @@ namespace ObteVan.QuadaZo_funcs
                 else reponse = reponse / 15.36;
                 rep1 = (int)Math.Round(reponse);
                 if (rep1>30) position_high_speed = 30;
-                else if (rep1<0) position_high_speed = 1;
+                else if (rep1<1) position_high_speed = 1;
                 else position_high_speed=rep1;
             }
             else 

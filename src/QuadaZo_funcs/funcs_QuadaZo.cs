@@ -393,8 +393,8 @@ namespace ObteVan.QuadaZo_funcs
                     if (Clavier_DCZ.Profil_Clavier == 3)
                     {
                         doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Raw_Offset_HID").Value = Clavier_DCZ.tab_Raw_Offset_HID_Normal_DS1005KI[i];
-                        // The VCom element receives the HID offset table for this profile.
-                        doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Raw_Offset_VCom").Value = Clavier_DCZ.tab_Raw_Offset_HID_Normal_DS1005KI[i];
+                        // This profile has HID offsets only: its VCom elements are left empty.
+                        doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Raw_Offset_VCom").Value = "";
                         doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Fn1").Value = Clavier_DCZ.tab_fonctions1_clavier_DS1005KI[i];
                         doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Fn2").Value = Clavier_DCZ.tab_fonctions2_clavier_DS1005KI[i];
                     }
@@ -1049,22 +1049,21 @@ namespace ObteVan.QuadaZo_funcs
                 Console.WriteLine("Real_COM_Parity {0} \n:", param);
 
                 // The process is started only after the argument string is complete. The state
-                // text is set to running even if Process.Start threw and the exception was
-                // swallowed.
+                // text says running only when Process.Start succeeded.
                 ps.Arguments     = param + " " + "\\\\.\\" + RealPortComm + " \\\\.\\" + CNCB0 + " \\\\.\\" + CNCB1;
                 // Réglage fenetre dos masquée
                 ps.WindowStyle = ProcessWindowStyle.Hidden; 
             try
-            { Process.Start(ps); }
-                catch {}
-            Etat_Hub4com = "En cours d'éxécution...";
+            { Process.Start(ps);
+              Etat_Hub4com = "En cours d'éxécution..."; }
+                catch { Etat_Hub4com = "Non Démarré."; }
         }
 
         public static void Arrete_Hub_Virtuel()
         {
             // Every process named hub4com is killed, including any that this program did not
             // start. Failures on a single process are ignored so that the rest are still killed.
-            foreach (Process proc in Process.GetProcesses().Where(pr => pr.ProcessName == "hub4com"))
+            foreach (Process proc in Process.GetProcessesByName("hub4com"))
             {
                 try { proc.Kill(); }
                 catch { }

@@ -605,7 +605,7 @@ namespace ObteVan.Rail
 
 
                 // The checksum is the 16-bit sum of the eight words, sent low byte first.
-                int cs = ver_dec + speed_init + speed_low + speed_stop + speed_ral + speed_ultralow + cst_accel + max_speed;
+                int cs = (ver_dec + speed_init + speed_low + speed_stop + speed_ral + speed_ultralow + cst_accel + max_speed) & 0xFFFF;
 
                 byte[] SendBuf20 = StringToByteArrayFastest(maj_send + (cs & 255).ToString("X2") + (cs / 256).ToString("X2"));
 
@@ -647,6 +647,8 @@ namespace ObteVan.Rail
         {
 			if(QuadaZo_funcs.funcs_QuadaZo.PingHost(rail_selectionne_ip))
             {
+                // The socket of the rail selected before is closed before it is replaced.
+                if (sender != null) sender.Close();
                 sender = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 broadcast = IPAddress.Parse(rail_selectionne_ip);
                 ep = new IPEndPoint(broadcast, listenPort);
@@ -1039,7 +1041,7 @@ namespace ObteVan.Rail
             }
 
             sender.SendTo(SendBuf10, ep);
-		    
+            sender.Close();
 		}
 
        /// <summary>

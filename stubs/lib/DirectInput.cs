@@ -54,6 +54,11 @@ namespace SharpDX.DirectInput
             }
             return liste;
         }
+
+        // Nothing native to release here.
+        public void Dispose()
+        {
+        }
     }
 
     public class DeviceProperties
@@ -108,6 +113,16 @@ namespace SharpDX.DirectInput
         {
             acquis = fichier != null;
             position = acquis ? new FileInfo(fichier).Length : 0;
+        }
+
+        public void Unacquire()
+        {
+            acquis = false;
+        }
+
+        public void Dispose()
+        {
+            Unacquire();
         }
 
         public void Poll()
