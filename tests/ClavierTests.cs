@@ -38,7 +38,7 @@ namespace ObteVan.Tests
 
         static void Click(frm_Main f, string button) { Appli.Get<Button>(f, button).PerformClick(); }
 
-        // J15: each profile's grid and lists; factory profile, save, clear, reload; Zoom inversé kept.
+        // Each profile's grid and lists; factory profile, save, clear, reload; Zoom inversé kept.
         [Fact]
         public void Keyboard_ProfileShownSavedClearedReloaded()
         {

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ObteVan.Tests
 {
-    /// <summary>Dome (PTZ tab), full screen, tray lock, language and quit: jobs J21 to J27.</summary>
+    /// <summary>Dome (PTZ tab), full screen, tray lock, language and quit.</summary>
     public class DomeTests : IDisposable
     {
         // What the dome SDK stand-in prints, and how far the checks have read it and the rail log.
@@ -97,7 +97,7 @@ namespace ObteVan.Tests
 
         static string Window(Control c) { return "window=0x" + c.Handle.ToInt64().ToString("X"); }
 
-        // J21: Déconnexion stops the live view; Connexion logs in to the selected row's dome and
+        // Déconnexion stops the live view; Connexion logs in to the selected row's dome and
         // starts the live view in the preview box.
         [Fact]
         public void Connexion_LogsInToTheRowsDomeAndStartsTheLiveView()
@@ -160,7 +160,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J22: each arrow, diagonal and zoom picture sends its command on press and its stop on
+        // Each arrow, diagonal and zoom picture sends its command on press and its stop on
         // release; auto pan starts on one press and stops on the next; the focus pictures hold the
         // rail forward and back.
         [Fact]
@@ -188,7 +188,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J23: save (after Yes), name, call and delete (after Yes) preset 3; the rail gets its own
+        // Save (after Yes), name, call and delete (after Yes) preset 3; the rail gets its own
         // store and call frames (its presets count from 0).
         [Fact]
         public void Presets_SaveNameCallAndDelete()
@@ -243,7 +243,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J24: the full-screen picture opens the full-screen view on a new login; arrows, + and -
+        // The full-screen picture opens the full-screen view on a new login; arrows, + and -
         // drive the dome, A and R the rail; Escape comes back and the main view reconnects. A
         // double click on the preview opens it too, and the icon comes back.
         [Fact]
@@ -354,7 +354,7 @@ namespace ObteVan.Tests
             }
         }
 
-        // J25: minimised, the window hides to the tray; a tray click asks the password; a wrong
+        // Minimised, the window hides to the tray; a tray click asks the password; a wrong
         // one says so and the window stays hidden; the code's own password shows it again.
         [Fact]
         public void TrayClick_AsksThePassword()
@@ -396,7 +396,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J26: each language of the list rewrites lang.xml and says it applies at the next start;
+        // Each language of the list rewrites lang.xml and says it applies at the next start;
         // the next start reads that section into every text (xml_Lecture_Lang) and shows it.
         [Theory]
         [InlineData(0, "fr")]
@@ -433,7 +433,7 @@ namespace ObteVan.Tests
             }
         }
 
-        // J27: Quitter stops listening to the COM port, the hub and the dome (live view, logout,
+        // Quitter stops listening to the COM port, the hub and the dome (live view, logout,
         // SDK cleanup), then the program exits; so does a user close (the close message), even
         // after the serial tab was shown with no port chosen.
         [Fact]

@@ -57,7 +57,7 @@ namespace ObteVan.Tests
 
         static string Log(frm_Main f) { return f.txt_Communications_COM.Text; }
 
-        // J16: RotationX drives the active rail and its centre stops it; releasing 2 then CAM
+        // RotationX drives the active rail and its centre stops it; releasing 2 then CAM
         // switches to camera 2; X pans its dome.
         [Fact]
         public void Joystick_DrivesRailCameraAndDome()

@@ -129,7 +129,7 @@ namespace ObteVan.Tests
             rail.InitComRail();
         }
 
-        // J2: both stand-in rails answer each of the twenty broadcasts (ten per port); each is
+        // Both stand-in rails answer each of the twenty broadcasts (ten per port); each is
         // listed once, with the port that answered first.
         [Fact]
         public void Search_ListsEachRailOnceWithItsPort()
@@ -143,7 +143,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J3: Enregistrer writes the grid only after Yes; Charger Config. puts the file back in the grid.
+        // Enregistrer writes the grid only after Yes; Charger Config. puts the file back in the grid.
         [Fact]
         public void SaveAfterYes_LoadReadsItBack()
         {
@@ -164,7 +164,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J4: down then up swap two rows; a camera number typed in its cell selects that row's rail,
+        // Down then up swap two rows; a camera number typed in its cell selects that row's rail,
         // one that is not a number none.
         [Fact]
         public void UpDownSwapRows_EditedCameraNumberSelects()
@@ -194,7 +194,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J5: the state button selects the rail by its camera number and shows what the rail
+        // The state button selects the rail by its camera number and shows what the rail
         // reads (stand-in 127.0.0.3 keeps its default settings; it may have been moved); a double
         // click selects another row.
         [Fact]
@@ -219,7 +219,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J6: the edit button, a new IP and Yes send the IP frame then the restart frame to the
+        // The edit button, a new IP and Yes send the IP frame then the restart frame to the
         // rail's address and discovery port, the grid shows the new IP and the waiting window is
         // gone; Annuler sends nothing.
         [Fact]
@@ -260,7 +260,7 @@ namespace ObteVan.Tests
                 });
         }
 
-        // J7: the dome button opens frm_Dome; a port out of 1..65535 or a user or password under
+        // The dome button opens frm_Dome; a port out of 1..65535 or a user or password under
         // two characters keeps Valider disabled; Yes stores the dome in the row, saved with the list;
         // No then Annuler keeps it.
         [Fact]
@@ -299,7 +299,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J8: Réinitialisation reaches the rail only after Yes (its settings go back to the
+        // Réinitialisation reaches the rail only after Yes (its settings go back to the
         // defaults), and Relire shows what the rail then holds.
         [Fact]
         public void ReInitAfterYes_RelireShowsIt()
@@ -321,7 +321,7 @@ namespace ObteVan.Tests
             });
         }
 
-        // J9: holding Rail avant / Rail arrière sends the direction at rising speeds, one step per
+        // Holding Rail avant / Rail arrière sends the direction at rising speeds, one step per
         // timer tick; release and Envoyer stop send stop.
         [Fact]
         public void HoldButtons_SendRisingSpeeds_ReleaseAndStopSendStop()
@@ -344,7 +344,7 @@ namespace ObteVan.Tests
                 });
         }
 
-        // J10: the trackbars' labels follow; Transférer vers rail sends the settings, and Relire
+        // The trackbars' labels follow; Transférer vers rail sends the settings, and Relire
         // shows back what the rail took (the high speed comes back through its own rounding).
         [Fact]
         public void Trackbars_TransferToRail_RelireShowsThemBack()

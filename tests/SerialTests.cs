@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ObteVan.Tests
 {
-    /// <summary>Serial desk, virtual COM ports and input modes (J11 to J14), and the rules they rest on.</summary>
+    /// <summary>Serial desk, virtual COM ports and input modes, and the rules they rest on.</summary>
     public class SerialTests : IDisposable
     {
         static readonly string Port = Environment.GetEnvironmentVariable("OBTEVAN_DESK") ?? "/dev/ttyS89";
@@ -62,10 +62,10 @@ namespace ObteVan.Tests
                           .FirstOrDefault(a => a.Contains(port));
         }
 
-        // J11: the desk's text shows in the ASCII and hex boxes until Stop; the saved settings come
+        // The desk's text shows in the ASCII and hex boxes until Stop; the saved settings come
         // back at the next start and open the port (which then reads what came during the stop).
         [Fact]
-        public void J11_ListenToComPort()
+        public void ListenToComPort()
         {
             var combos = new[] { "portNameComboBox", "baudRateComboBox", "parityComboBox", "stopBitsComboBox" };
             var valeurs = new object[] { Port, 19200, Parity.Even, StopBits.Two };
@@ -97,10 +97,10 @@ namespace ObteVan.Tests
             });
         }
 
-        // J12: speed messages move and stop the active rail, orientation 2 reverses them; digit
+        // Speed messages move and stop the active rail, orientation 2 reverses them; digit
         // keys then CAM (Stanley profile offsets) switch to the rail with camera 12.
         [Fact]
-        public void J12_DeskDrivesAndSwitchesRails()
+        public void DeskDrivesAndSwitchesRails()
         {
             Appli.Rails(new[] { 2, 3 }.Select(r => new[] { "127.0.0." + r, "02:00:00:00:00:0" + r, "0", r == 2 ? "1" : "12", "1901",
                 "127.0.0.9", "8000", "admin", "12345" }).ToArray());
@@ -134,9 +134,9 @@ namespace ObteVan.Tests
             });
         }
 
-        // J13: folders, virtual pair created then renamed, hub started and stopped, link deleted.
+        // Folders, virtual pair created then renamed, hub started and stopped, link deleted.
         [Fact]
-        public void J13_VirtualPairAndHub()
+        public void VirtualPairAndHub()
         {
             Appli.Run(f =>
             {
@@ -173,10 +173,10 @@ namespace ObteVan.Tests
             });
         }
 
-        // J14: each radio button sets its mode (status bar, timers); with the desk mode, auto real
+        // Each radio button sets its mode (status bar, timers); with the desk mode, auto real
         // port and a 1 s check, a stopped listener comes back; all of it survives a restart.
         [Fact]
-        public void J14_InputModeAndAutomaticListening()
+        public void InputModeAndAutomaticListening()
         {
             Params(0, 0, 0, 10);
             Appli.Run(f =>

@@ -6,7 +6,7 @@ namespace ObteVan.Tests
 {
     public class StartTests
     {
-        // J1: settings read (defaults written), main window with six tabs, six status cells filled.
+        // Settings read (defaults written), main window with six tabs, six status cells filled.
         [Fact]
         public void Start_OpensMainWindowWithTabsAndStatusBar()
         {

@@ -19,7 +19,7 @@ using Xunit;
 namespace ObteVan.Tests
 {
     /// <summary>
-    /// TCP keyboards (J17 to J20). The namespace's veth0 (10.213.7.1) joins the far end 10.213.7.2
+    /// TCP keyboards. The namespace's veth0 (10.213.7.1) joins the far end 10.213.7.2
     /// (MAC 02:00:00:00:07:02), where the camera stand-in listens on 8000 and 80 (test.sh).
     /// </summary>
     public class TcpTests
@@ -86,10 +86,10 @@ namespace ObteVan.Tests
                        .Where(m => m.Success).Select(m => m.Groups[1].Value).ToList();
         }
 
-        // J17: the list shows the capture interfaces; veth0's state button makes it the listening
+        // The list shows the capture interfaces; veth0's state button makes it the listening
         // one; Enregistrer (Yes) saves it and it comes back at the next start.
         [Fact]
-        public void J17_Interfaces_ListChooseSave_ComeBackAtNextStart()
+        public void Interfaces_ListChooseSave_ComeBackAtNextStart()
         {
             Appli.Reset();
             int row = -1;
@@ -112,10 +112,10 @@ namespace ObteVan.Tests
             });
         }
 
-        // J18: 12 hex digits enable Rechercher, which finds the far end's IP on each side; an
+        // 12 hex digits enable Rechercher, which finds the far end's IP on each side; an
         // unknown MAC gives the error text and clears the side.
         [Fact]
-        public void J18_MacSearch_BothSides_AndUnknownMac()
+        public void MacSearch_BothSides_AndUnknownMac()
         {
             Appli.Reset();
             Appli.Run(f =>
@@ -132,10 +132,10 @@ namespace ObteVan.Tests
             });
         }
 
-        // J19: ports take digits only; Enregistrer (Yes), Effacer, Config. enregistrée; with the
+        // Ports take digits only; Enregistrer (Yes), Effacer, Config. enregistrée; with the
         // start-up scan on, in TCP mode, the next start finds the IP again and saves it.
         [Fact]
-        public void J19_Profile_DigitsSaveClearLoad_AndScanAtStart()
+        public void Profile_DigitsSaveClearLoad_AndScanAtStart()
         {
             Appli.Reset();
             Appli.Run(f =>
@@ -179,11 +179,11 @@ namespace ObteVan.Tests
             Assert.Contains("<IP>" + Far + "</IP>", File.ReadAllText(xml));
         }
 
-        // J20: in TCP mode the capture on veth0 turns the keyboard's frames to the camera into the
+        // In TCP mode the capture on veth0 turns the keyboard's frames to the camera into the
         // active rail's moves and presets; Arreter écoute TCP and a mode switch stop it, and
         // leaving TCP mode does not start it again.
         [Fact]
-        public void J20_Capture_DrivesTheActiveRail_UntilStopped()
+        public void Capture_DrivesTheActiveRail_UntilStopped()
         {
             Appli.Reset();
             Appli.Rails(new[] { "127.0.0.2", "02:00:00:00:00:02", "0", "1", "1500", "", "", "", "" });
