@@ -123,20 +123,16 @@ namespace ObteVan
         #region MAJ_TRANSACTIONS_RAIL
         public void Maj_Transactions_Rail(string str_Info)
         {
-            string chaine = "";
-
             // The format mixes 24-hour "HH" with "tt", so an AM/PM marker is added after an hour
             // that is already in 24-hour form.
-            chaine = "[" + DateTime.Now.ToString("HH:mm:ss tt") + "] - " + rail.rail_selectionne_ip + " : " + str_Info;
+            string chaine = "[" + DateTime.Now.ToString("HH:mm:ss tt") + "] - " + rail.rail_selectionne_ip + " : " + str_Info;
             txt_Transactions_Rail.AppendText(chaine);
             txt_Transactions_Rail.AppendText(Environment.NewLine);
         }
 
         public void Maj_Transactions_Rail_TCP(string str_Info)
         {
-            string chaine = "";
-
-            chaine = "[" + DateTime.Now.ToString("HH:mm:ss tt") + "] - " + rail.rail_selectionne_ip + " : " + str_Info;
+            string chaine = "[" + DateTime.Now.ToString("HH:mm:ss tt") + "] - " + rail.rail_selectionne_ip + " : " + str_Info;
             txt_Transactions_TCP.AppendText(chaine);
             txt_Transactions_TCP.AppendText(Environment.NewLine);
         }
@@ -179,7 +175,7 @@ namespace ObteVan
             rail.cst_accel = calculs_trb.Affecte_Accel(trb_Pas_Acceleration.Value);
             rail.max_speed = calculs_trb.Affecte_Cons_High_Speed(trb_Grande_Vitesse.Value);
 
-            rail.Transferer_Firmware_Rail();
+            rail.Transferer_Parametres_Rail();
         }
 
         private void btn_Rail_Avant_MouseDown(object sender, MouseEventArgs e)
@@ -205,7 +201,7 @@ namespace ObteVan
         private void trb_VitesseInit_ValueChanged(object sender, EventArgs e)
         {
             // The label shows constPc_Vitesses for each step, counting position 0 as one step;
-            // with a constant of 5, position 3 shows 20 percent.
+            // with 12.5, position 3 shows 50 percent.
             lbl_Valeur_Vitesse_Init.Text = (constPc_Vitesses + (constPc_Vitesses * trb_VitesseInit.Value)).ToString() + const_str.str_Pourcentage;
         }
 

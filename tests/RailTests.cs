@@ -391,7 +391,7 @@ namespace ObteVan.Tests
                 });
         }
 
-        // Transferer_Firmware_Rail: the settings block (eight little-endian words, then their
+        // Transferer_Parametres_Rail: the settings block (eight little-endian words, then their
         // 16-bit sum) goes only after the rail answers AA.
         [Theory]
         [InlineData(0xAA, "55AA03127F0057003C0028004B00280074012415")]
@@ -403,7 +403,7 @@ namespace ObteVan.Tests
                 Select9();
                 rail.ver_dec = 0x1203; rail.speed_init = 127; rail.speed_low = 87; rail.speed_stop = 60;
                 rail.speed_ral = 40; rail.speed_ultralow = 75; rail.cst_accel = 40; rail.max_speed = 372;
-                rail.Transferer_Firmware_Rail();
+                rail.Transferer_Parametres_Rail();
                 Assert.Equal(new[] { "FF01EFFE01304E0000", block }.Where(x => x != null), fake.Frames(2));
             }
         }

@@ -17,8 +17,8 @@ namespace ObteVan.Rail
     /// </summary>
     public static class rail
     {
-        public static IPAddress broadcast;
-		public static IPAddress broadcast_ip;
+        public static IPAddress adresse_rail;
+		public static IPAddress adresse_rail_ip;
         public static Socket sender;
         public static Socket sender_ip;
         public static IPEndPoint ep;
@@ -133,10 +133,9 @@ namespace ObteVan.Rail
                     // catch then moves on to the next attempt, so a silent network costs about ten
                     // seconds per port.
                     byte[] recv = udpClient.Receive(ref groupEP1);
-                    string data = System.Text.Encoding.ASCII.GetString(recv);
                     // The reply carries the IPv4 address in bytes 5 to 8 and the MAC in bytes 9 to
                     // 14. A reply shorter than 15 bytes throws and is dropped.
-                    string Ip = recv[5].ToString() + "." + recv[6].ToString() + "." + recv[7].ToString() + "." + recv[8].ToString(); ;
+                    string Ip = recv[5].ToString() + "." + recv[6].ToString() + "." + recv[7].ToString() + "." + recv[8].ToString();
                     int MacAd_1 = recv[9];
                     int MacAd_2 = recv[10];
                     int MacAd_3 = recv[11];
@@ -144,7 +143,6 @@ namespace ObteVan.Rail
                     int MacAd_5 = recv[13];
                     int MacAd_6 = recv[14];
                     string MacAd = MacAd_1.ToString("X2") + ":" + MacAd_2.ToString("X2") + ":" + MacAd_3.ToString("X2") + ":" + MacAd_4.ToString("X2") + ":" + MacAd_5.ToString("X2") + ":" + MacAd_6.ToString("X2");
-                    string l_tr = Ip + " - " + MacAd;
 
                     int tete_rail_deja_find = 0;
                     // This first check compares against the next free row, which is always "" at
@@ -198,8 +196,7 @@ namespace ObteVan.Rail
                 {
                     udpClient.Send(SendBuf, SendBuf.Length, new IPEndPoint(IPAddress.Broadcast, find_port));
                     byte[] recv = udpClient.Receive(ref groupEP1);
-                    string data = System.Text.Encoding.ASCII.GetString(recv);
-                    string Ip = recv[5].ToString() + "." + recv[6].ToString() + "." + recv[7].ToString() + "." + recv[8].ToString(); ;
+                    string Ip = recv[5].ToString() + "." + recv[6].ToString() + "." + recv[7].ToString() + "." + recv[8].ToString();
                     int MacAd_1 = recv[9];
                     int MacAd_2 = recv[10];
                     int MacAd_3 = recv[11];
@@ -207,7 +204,6 @@ namespace ObteVan.Rail
                     int MacAd_5 = recv[13];
                     int MacAd_6 = recv[14];
                     string MacAd = MacAd_1.ToString("X2") + ":" + MacAd_2.ToString("X2") + ":" + MacAd_3.ToString("X2") + ":" + MacAd_4.ToString("X2") + ":" + MacAd_5.ToString("X2") + ":" + MacAd_6.ToString("X2");
-                    string l_tr = Ip + " - " + MacAd;
 
                     int tete_rail_deja_find = 0;
                     if (!rails_trouves[nb_rails_valide, 1].Equals(MacAd))
@@ -271,7 +267,7 @@ namespace ObteVan.Rail
                 sender.SendTo(SendBuf1, ep);
 
                 IPEndPoint iep = new IPEndPoint(IPAddress.Parse(rail_selectionne_ip), find_port);
-                EndPoint rem = (EndPoint)(ep);
+                EndPoint rem = ep;
                 recv = new byte[100];
                 int l;
 
@@ -386,7 +382,7 @@ namespace ObteVan.Rail
                 sender.SendTo(SendBuf1, ep);
 
                 IPEndPoint iep = new IPEndPoint(IPAddress.Parse(rail_selectionne_ip), find_port);
-                EndPoint rem = (EndPoint)(ep);
+                EndPoint rem = ep;
                 recv = new byte[100];
                 int l;
 
@@ -425,7 +421,7 @@ namespace ObteVan.Rail
             
             // Both strings are split and indexed without checks. The MAC must have six parts and
             // the IPs four, or an IndexOutOfRangeException escapes to the caller.
-            string restart = st_d_MAC_Actuelle[0] + st_d_MAC_Actuelle[1] + st_d_MAC_Actuelle[2] + st_d_MAC_Actuelle[3] + st_d_MAC_Actuelle[4] + st_d_MAC_Actuelle[5];
+            string No_MAC = st_d_MAC_Actuelle[0] + st_d_MAC_Actuelle[1] + st_d_MAC_Actuelle[2] + st_d_MAC_Actuelle[3] + st_d_MAC_Actuelle[4] + st_d_MAC_Actuelle[5];
             int port_decouverte = int.Parse(frm_Adresse_IP.adip_Port_Decouverte);
 
             //Message de chargement
@@ -435,14 +431,14 @@ namespace ObteVan.Rail
 
             sender_ip = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
-            broadcast_ip = IPAddress.Parse(frm_Adresse_IP.adip_IP_Actuelle);
-            ep_ip = new IPEndPoint(broadcast_ip, port_decouverte);
+            adresse_rail_ip = IPAddress.Parse(frm_Adresse_IP.adip_IP_Actuelle);
+            ep_ip = new IPEndPoint(adresse_rail_ip, port_decouverte);
 
-            string ip_length = int.Parse(st_d_IP_Actuelle[3]).ToString("X2") + int.Parse(st_d_IP_Actuelle[2]).ToString("X2") + int.Parse(st_d_IP_Actuelle[1]).ToString("X2") + int.Parse(st_d_IP_Actuelle[0]).ToString("X2");
+            string No_IP_Actuelle = int.Parse(st_d_IP_Actuelle[3]).ToString("X2") + int.Parse(st_d_IP_Actuelle[2]).ToString("X2") + int.Parse(st_d_IP_Actuelle[1]).ToString("X2") + int.Parse(st_d_IP_Actuelle[0]).ToString("X2");
 
             No_IP = int.Parse(st_d_Nouvelle_IP[3]).ToString("X2") + int.Parse(st_d_Nouvelle_IP[2]).ToString("X2") + int.Parse(st_d_Nouvelle_IP[1]).ToString("X2") + int.Parse(st_d_Nouvelle_IP[0]).ToString("X2");
 
-            string cmd_ip = "FF5605" + restart + username + "00" + password + "00";
+            string cmd_ip = "FF5605" + No_MAC + username + "00" + password + "00";
             cmd_ip += "956303";
             cmd_ip += "80";
 
@@ -456,7 +452,7 @@ namespace ObteVan.Rail
             cmd_ip += password + "00";
             cmd_ip += "000000";
             cmd_ip += "8C";
-            cmd_ip += restart;
+            cmd_ip += No_MAC;
             cmd_ip += "0000000000000000";
 
             byte[] SendBuf_ip = StringToByteArrayFastest(cmd_ip);
@@ -487,11 +483,11 @@ namespace ObteVan.Rail
             // "", and the frame sent carries only the checksum of an empty payload.
             if(port_decouverte == Old_Find_Port)
             {
-                cmd_ip = "FF1302" + restart + username + "00" + password + "00";
+                cmd_ip = "FF1302" + No_MAC + username + "00" + password + "00";
             }
             else if(port_decouverte == New_Find_Port)
             {
-                cmd_ip = "FF1304" + restart + username + "00" + password + "00"; 
+                cmd_ip = "FF1304" + No_MAC + username + "00" + password + "00"; 
             }
 
             
@@ -556,7 +552,7 @@ namespace ObteVan.Rail
         /// Asks the rail whether it will accept settings. If the first reply byte is 0xAA, it
         /// writes back the current version and speed fields read earlier by Relire_Infos_Rail.
         /// </summary>
-        public static void Transferer_Firmware_Rail()
+        public static void Transferer_Parametres_Rail()
         {
             byte[] recv = new byte[100];
             byte b = 0;
@@ -583,7 +579,7 @@ namespace ObteVan.Rail
             sender.SendTo(SendBuf10, ep);
 
             IPEndPoint iep = new IPEndPoint(IPAddress.Parse(rail_selectionne_ip), find_port);
-            EndPoint rem = (EndPoint)(ep);
+            EndPoint rem = ep;
             // This has no timeout or catch here, so if the rail does not answer, the call blocks
             // or throws to the caller.
             sender.ReceiveFrom(recv, ref rem);
@@ -650,9 +646,9 @@ namespace ObteVan.Rail
                 // The socket of the rail selected before is closed before it is replaced.
                 if (sender != null) sender.Close();
                 sender = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-                broadcast = IPAddress.Parse(rail_selectionne_ip);
-                ep = new IPEndPoint(broadcast, listenPort);
-                ep1 = new IPEndPoint(broadcast, find_port);
+                adresse_rail = IPAddress.Parse(rail_selectionne_ip);
+                ep = new IPEndPoint(adresse_rail, listenPort);
+                ep1 = new IPEndPoint(adresse_rail, find_port);
 			}
 			else
 			{
@@ -680,8 +676,7 @@ namespace ObteVan.Rail
         {
             if (!rail_selectionne_ip.Equals(""))
             {
-                int Vitesse_Av = vitesse_avant + bits_Rail_Avant;
-                string Vitesse_Avant = Vitesse_Av.ToString("X2");
+                string Vitesse_Avant = (vitesse_avant + bits_Rail_Avant).ToString("X2");
 
                 // The movement byte is sent twice, once for each speed slot of the frame.
                 byte[] SendBuf = StringToByteArrayFastest(cmd_Mouvement_Rail + Vitesse_Avant + Vitesse_Avant);
@@ -705,8 +700,7 @@ namespace ObteVan.Rail
         {
             if (!rail_selectionne_ip.Equals(""))
             {
-                int Vitesse_Ar = vitesse_arriere + bits_Rail_Arriere;
-                string Vitesse_Arriere = Vitesse_Ar.ToString("X2");
+                string Vitesse_Arriere = (vitesse_arriere + bits_Rail_Arriere).ToString("X2");
 
                 byte[] SendBuf = StringToByteArrayFastest(cmd_Mouvement_Rail + Vitesse_Arriere + Vitesse_Arriere);
 
@@ -729,16 +723,14 @@ namespace ObteVan.Rail
         {
             // The second byte is the preset number plus 3 for storing and plus 7 for recalling,
             // both computed in 8-bit hex.
-            int no_prepo_2 = no_prepo + 3;
-            string no_prepo_send = no_prepo_2.ToString("X2");
+            string no_prepo_send = (no_prepo + 3).ToString("X2");
             byte[] SendBuf = StringToByteArrayFastest(cmd_Enreg_Prepo + no_prepo.ToString("X2") + no_prepo_send + "0000");
             sender.SendTo(SendBuf, ep);
         }
 
         public static void Appel_Prepo(int no_prepo)
         {
-            int no_prepo_2 = no_prepo + 7;
-            string no_prepo_send = no_prepo_2.ToString("X2");
+            string no_prepo_send = (no_prepo + 7).ToString("X2");
             byte[] SendBuf = StringToByteArrayFastest(cmd_Appel_Prepo + no_prepo.ToString("X2") + no_prepo_send + "0000");
             sender.SendTo(SendBuf, ep);
         }
@@ -997,7 +989,7 @@ namespace ObteVan.Rail
 
         public static int GetHexVal(char hex)
         {
-            int val = (int)hex;
+            int val = hex;
             return val - (val < 58 ? 48 : 55);
         }
 		
@@ -1010,14 +1002,13 @@ namespace ObteVan.Rail
 		public static void Envoyer_UDP()
 		{
 			
-			byte[] SendBuf = new byte[1024];
             
             Socket sender = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
-            IPAddress broadcast = IPAddress.Parse(rail_selectionne_ip);
+            IPAddress adresse_rail = IPAddress.Parse(rail_selectionne_ip);
             byte serialmsg = 0;
             string serialmsg_st = "";
-            IPEndPoint ep = new IPEndPoint(broadcast, listenPort);
+            IPEndPoint ep = new IPEndPoint(adresse_rail, listenPort);
 
             byte[] SendBuf_ = StringToByteArrayFastest(cmd_rechercher_rails);
             sender.SendTo(SendBuf_, ep);
@@ -1033,12 +1024,6 @@ namespace ObteVan.Rail
             serialmsg_st = serialmsg.ToString("X2");
             
             byte[] SendBuf10 = StringToByteArrayFastest(read_usrk2 + serialmsg_st);
-
-            string tosend = "";
-            for (int i = 1; i < SendBuf10.Length; i++)
-            {
-                tosend = tosend + SendBuf10[i].ToString("X") + " ";
-            }
 
             sender.SendTo(SendBuf10, ep);
             sender.Close();
