@@ -51,17 +51,17 @@ namespace ObteVan.QuadaZo_funcs
         /// </summary>
         public static string Convertir_MAC(string adresse_MAC)
         {
-            string adresse_MAC_Inversee =""; 
+            string adresse_MAC_Convertie =""; 
             String[] tab_MAC = adresse_MAC.Split(':');
             
             for (int i = 0; i < 6; i++)
             {
-                adresse_MAC_Inversee = adresse_MAC_Inversee + tab_MAC[i];
+                adresse_MAC_Convertie = adresse_MAC_Convertie + tab_MAC[i];
             }
 
-            Console.WriteLine("MAC {0} \n:", adresse_MAC_Inversee);
+            Console.WriteLine("MAC {0} \n:", adresse_MAC_Convertie);
 
-            return adresse_MAC_Inversee;
+            return adresse_MAC_Convertie;
 
         }
 
@@ -85,11 +85,11 @@ namespace ObteVan.QuadaZo_funcs
         /// Returns the chosen folder, or an empty string on cancel or a blank selection. Callers
         /// must treat an empty string as meaning no change.
         /// </summary>
-        public static string selection_Repertoire(string selection_Repertoire)
+        public static string selection_Repertoire(string repertoire_Initial)
         {
             FolderBrowserDialog dlgFolder = new FolderBrowserDialog();
 
-            dlgFolder.SelectedPath = selection_Repertoire;
+            dlgFolder.SelectedPath = repertoire_Initial;
 
             if (dlgFolder.ShowDialog() == DialogResult.OK)
             { if (!String.IsNullOrWhiteSpace(dlgFolder.SelectedPath))
@@ -235,7 +235,7 @@ namespace ObteVan.QuadaZo_funcs
         public static void xml_Lecture_Params_Clavier_DCZ()
         {
             string nom_element = "";
-            string num_bouton = "";
+            string fonction_bouton = "";
             string raw_offset_VCom = "";
             string raw_offset_HID = "";
 
@@ -253,64 +253,64 @@ namespace ObteVan.QuadaZo_funcs
                     for (int i = 0; i < nb_boutons; i++)
                     {
                         nom_element = Clavier_DCZ.Nom_Bouton + i.ToString();
-                        num_bouton = doc.Element("Clavier_DCZ").Element(nom_element).Element("Fn1").Value;
+                        fonction_bouton = doc.Element("Clavier_DCZ").Element(nom_element).Element("Fn1").Value;
                         if (Clavier_DCZ.Profil_Clavier == 3)
                         {
-                            Clavier_DCZ.tab_fonctions1_clavier_DS1005KI[i] = num_bouton;
+                            Clavier_DCZ.tab_fonctions1_clavier_DS1005KI[i] = fonction_bouton;
                             Clavier_DCZ.tab_fonctions2_clavier_DS1005KI[i] = doc.Element("Clavier_DCZ").Element(nom_element).Element("Fn2").Value;
                         }
                         else if (Clavier_DCZ.Profil_Clavier == 1 || Clavier_DCZ.Profil_Clavier == 2)
                         {
-                            Clavier_DCZ.tab_fonctions1_clavier[i] = num_bouton;
+                            Clavier_DCZ.tab_fonctions1_clavier[i] = fonction_bouton;
                             Clavier_DCZ.tab_fonctions2_clavier[i] = doc.Element("Clavier_DCZ").Element(nom_element).Element("Fn2").Value;
                         }
 
                         raw_offset_HID = doc.Element("Clavier_DCZ").Element(nom_element).Element("Raw_Offset_HID").Value;
                         raw_offset_VCom = doc.Element("Clavier_DCZ").Element(nom_element).Element("Raw_Offset_VCom").Value;
                         
-                        if (num_bouton == "0") 
+                        if (fonction_bouton == "0") 
                             { Clavier_DCZ.tab_Mappage_Boutons[0, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[0, 1] = raw_offset_VCom; }
-                        if (num_bouton == "1")
+                        if (fonction_bouton == "1")
                             { Clavier_DCZ.tab_Mappage_Boutons[1, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[1, 1] = raw_offset_VCom; }
-                        if (num_bouton == "2")
+                        if (fonction_bouton == "2")
                             { Clavier_DCZ.tab_Mappage_Boutons[2, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[2, 1] = raw_offset_VCom; }
-                        if (num_bouton == "3")
+                        if (fonction_bouton == "3")
                             { Clavier_DCZ.tab_Mappage_Boutons[3, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[3, 1] = raw_offset_VCom; }
-                        if (num_bouton == "4")
+                        if (fonction_bouton == "4")
                             { Clavier_DCZ.tab_Mappage_Boutons[4, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[4, 1] = raw_offset_VCom; }
-                        if (num_bouton == "5")
+                        if (fonction_bouton == "5")
                             { Clavier_DCZ.tab_Mappage_Boutons[5, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[5, 1] = raw_offset_VCom; }
-                        if (num_bouton == "6")
+                        if (fonction_bouton == "6")
                             { Clavier_DCZ.tab_Mappage_Boutons[6, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[6, 1] = raw_offset_VCom; }
-                        if (num_bouton == "7")
+                        if (fonction_bouton == "7")
                             { Clavier_DCZ.tab_Mappage_Boutons[7, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[7, 1] = raw_offset_VCom; }
-                        if (num_bouton == "8")
+                        if (fonction_bouton == "8")
                             { Clavier_DCZ.tab_Mappage_Boutons[8, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[8, 1] = raw_offset_VCom; }
-                        if (num_bouton == "9")
+                        if (fonction_bouton == "9")
                             { Clavier_DCZ.tab_Mappage_Boutons[9, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[9, 1] = raw_offset_VCom; }
-                        if (num_bouton == "CAM")
+                        if (fonction_bouton == "CAM")
                             { Clavier_DCZ.tab_Mappage_Boutons[10, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[10, 1] = raw_offset_VCom; }
                         // Rows 11 to 13 depend on the profile. For profile 3, row 13 is cleared on
                         // every pass through the loop, so it always ends up empty.
                         if (Clavier_DCZ.Profil_Clavier == 3) 
                         {
-                            if (num_bouton == "ARR")
+                            if (fonction_bouton == "ARR")
                                 { Clavier_DCZ.tab_Mappage_Boutons[11, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[11, 1] = raw_offset_VCom; }
-                            if (num_bouton == "AV")
+                            if (fonction_bouton == "AV")
                                 { Clavier_DCZ.tab_Mappage_Boutons[12, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[12, 1] = raw_offset_VCom; }
                             Clavier_DCZ.tab_Mappage_Boutons[13, 0] = "";
                             Clavier_DCZ.tab_Mappage_Boutons[13, 1] = "";
                         }
                         else if (Clavier_DCZ.Profil_Clavier == 1 || Clavier_DCZ.Profil_Clavier == 2)
                         {
-                            if (num_bouton == "MONITOR")
+                            if (fonction_bouton == "MONITOR")
                                 { Clavier_DCZ.tab_Mappage_Boutons[11, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[11, 1] = raw_offset_VCom; }
                             // On profiles 1 and 2, two different function names share row 12 and
                             // two share row 13. If both of a pair are present, the later button in
                             // the loop wins.
-                            if (num_bouton == "VUE" || num_bouton == "AUDIO")
+                            if (fonction_bouton == "VUE" || fonction_bouton == "AUDIO")
                                 { Clavier_DCZ.tab_Mappage_Boutons[12, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[12, 1] = raw_offset_VCom; }
-                            if (num_bouton == "PAN" || num_bouton == "RECEIVER")
+                            if (fonction_bouton == "PAN" || fonction_bouton == "RECEIVER")
                                 { Clavier_DCZ.tab_Mappage_Boutons[13, 0] = raw_offset_HID; Clavier_DCZ.tab_Mappage_Boutons[13, 1] = raw_offset_VCom; }
                         }
                     }
@@ -411,7 +411,7 @@ namespace ObteVan.QuadaZo_funcs
                         else if(Clavier_DCZ.Orientation_Clavier == 2) 
                         {
                             doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Raw_Offset_HID").Value = Clavier_DCZ.tab_Raw_Offset_HID_Inverse[i];
-                            doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Raw_Offset_VCom").Value = Clavier_DCZ.tab_Raw_Offset_VCom_Inverse[i]; ;
+                            doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Raw_Offset_VCom").Value = Clavier_DCZ.tab_Raw_Offset_VCom_Inverse[i];
                         }
                         doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Fn1").Value = Clavier_DCZ.tab_fonctions1_clavier[i];
                         doc.Element("Clavier_DCZ").Element(Clavier_DCZ.Nom_Bouton + i.ToString()).Element("Fn2").Value = Clavier_DCZ.tab_fonctions2_clavier[i];
@@ -722,7 +722,7 @@ namespace ObteVan.QuadaZo_funcs
             {
                 XDocument doc = XDocument.Load(Program.xml_interfaces_reseau);
                 liste_Interfaces_Reseau = new string[doc.Root.Elements("Interface").Count(), 4];
-                IEnumerable<string> xmllistProfil =
+                IEnumerable<string> xmllistInterfaces =
                         from c in doc.Root.Descendants("Interface")
                         select c.Element("Idx").Value + ";" +
                         c.Element("Nom").Value + ";" +
@@ -730,7 +730,7 @@ namespace ObteVan.QuadaZo_funcs
                         c.Element("Defaut").Value;
 
                 int count = 0;
-                foreach (string line in xmllistProfil)
+                foreach (string line in xmllistInterfaces)
                 {
                     string[] words = line.Split(delimiter);
                     liste_Interfaces_Reseau[count , 0] = words[0];
@@ -1027,22 +1027,20 @@ namespace ObteVan.QuadaZo_funcs
                 if (!Real_COM_Data_Bits.Equals(""))  { param = param + " --data=" + Real_COM_Data_Bits ; }
                 if (!Real_COM_Parity.Equals(""))
                 {
-                    string comPar = Real_COM_Parity;
                     // Parity is parsed by enum name, case-insensitive, and its numeric value
                     // indexes tab_parity. For example "Even" has the value 2 in
                     // System.IO.Ports.Parity and maps to "e". A name that is not a Parity member
                     // throws here, before the process starts.
-                    Parity spar = (Parity)System.Enum.Parse(typeof(Parity), comPar, true);
+                    Parity spar = (Parity)System.Enum.Parse(typeof(Parity), Real_COM_Parity, true);
                     Object valueAsOut = Convert.ChangeType(spar, spar.GetTypeCode());
                     param = param + " --parity=" + tab_parity[Convert.ToInt32(valueAsOut)];
                 }
                 if (!Real_COM_Stop.Equals(""))
                 {
-                    string comStop = Real_COM_Stop;
                     // StopBits is handled the same way: "One" has the value 1 and maps to "1", and
                     // "Two" maps to "2". The table must stay aligned with the enum's numeric
                     // values.
-                    StopBits stopbits = (StopBits)System.Enum.Parse(typeof(StopBits), comStop, true);
+                    StopBits stopbits = (StopBits)System.Enum.Parse(typeof(StopBits), Real_COM_Stop, true);
                     Object valueAsOut = Convert.ChangeType(stopbits, stopbits.GetTypeCode());
                     param = param + " --stop=" + tab_stopbits[Convert.ToInt32(valueAsOut)];
                 }
