@@ -106,7 +106,7 @@ namespace ObteVan
                 int num_bloc = int.Parse( bloc_ip );
 
                 if( (num_bloc >= 0) &&
-                    (num_bloc <= 255 ) )
+                    (num_bloc <= Valeur_Max_Bloc_IP ) )
                 {
                     valide = true;
                 }

@@ -62,7 +62,6 @@ namespace ObteVan
             //===================================================================
             // Paramètres Style
             //===================================================================
-            ColorConverter   cc                 = new ColorConverter();
 
             this.TitleBar.TitleBarCaption                           = "RAILDOME : FreeMotion - V8";
             this.TitleBar.TitleBarType                              = XCoolForm.XTitleBar.XTitleBarType.Simple;
@@ -235,7 +234,7 @@ namespace ObteVan
                 // not a number is invalid. MaxLength 3 keeps the value under 1000.
                 if( int.TryParse( bloc_ip, out num_bloc ) &&
                     (num_bloc >= 0) && 
-                    (num_bloc <= 255 ) )
+                    (num_bloc <= Valeur_Max_Bloc_IP ) )
                 {
                     valide = true;
                 }
@@ -295,10 +294,10 @@ namespace ObteVan
             if( !ip_1.Equals( "" ) && !ip_2.Equals( "" ) &&
                 !ip_3.Equals( "" ) && !ip_4.Equals( "" ) )
             {
-                if( (int.Parse( ip_1 ) >= 0) && (int.Parse( ip_1 ) <= 255) &&
-                    (int.Parse( ip_2 ) >= 0) && (int.Parse( ip_2 ) <= 255) &&
-                    (int.Parse( ip_3 ) >= 0) && (int.Parse( ip_3 ) <= 255) &&
-                    (int.Parse( ip_4 ) >= 0) && (int.Parse( ip_4 ) <= 255) )
+                if( (int.Parse( ip_1 ) >= 0) && (int.Parse( ip_1 ) <= Valeur_Max_Bloc_IP) &&
+                    (int.Parse( ip_2 ) >= 0) && (int.Parse( ip_2 ) <= Valeur_Max_Bloc_IP) &&
+                    (int.Parse( ip_3 ) >= 0) && (int.Parse( ip_3 ) <= Valeur_Max_Bloc_IP) &&
+                    (int.Parse( ip_4 ) >= 0) && (int.Parse( ip_4 ) <= Valeur_Max_Bloc_IP) )
                 {
                     IP_Ok   = true;
 
@@ -338,9 +337,9 @@ namespace ObteVan
             {
                 // MaxLength 5 limits the text to 0..99999; pasted text that is not a number is
                 // invalid. The range check then rejects 0 and anything above 65535.
-                int     Port_Local;
+                int     Port_Dome;
 
-                if( int.TryParse( txt_PortDome.Text, out Port_Local ) && (Port_Local > 0) && (Port_Local <= 65535 ) )
+                if( int.TryParse( txt_PortDome.Text, out Port_Dome ) && (Port_Dome > 0) && (Port_Dome <= 65535 ) )
                 {
                     Port_Ok = true;
                 }
