@@ -125,10 +125,10 @@ namespace ObteVan.Clavier
 
 				int i=0;
 
-				foreach (ICaptureDevice roue in mon_devices)
+				foreach (ICaptureDevice device in mon_devices)
 				{
-					tab_Interfaces_Reseau[i,0]=roue.Name;
-					tab_Interfaces_Reseau[i,1]=roue.Description ?? ""; // null for lo, veth... under libpcap on Linux
+					tab_Interfaces_Reseau[i,0]=device.Name;
+					tab_Interfaces_Reseau[i,1]=device.Description ?? ""; // null for lo, veth... under libpcap on Linux
 					i++;
 				}
 			}
@@ -146,7 +146,6 @@ namespace ObteVan.Clavier
 		{
 			// Runs on the capture thread for every packet; exceptions from malformed frames are
 			// caught at the end so capture keeps going.
-			DateTime time = e.GetPacket().Timeval.Date; 
 			int len = e.GetPacket().Data.Length;
 			string str_hexa="";
 			try
@@ -161,7 +160,6 @@ namespace ObteVan.Clavier
 					var ip = (IPPacket)tcpPacket.ParentPacket;
 					System.Net.IPAddress srcIp = ip.SourceAddress;
 					System.Net.IPAddress dstIp = ip.DestinationAddress;
-					int srcPort = tcpPacket.SourcePort;
 					int dstPort = tcpPacket.DestinationPort;
 
 					if (TCP_Source_Destination=="SOURCE")
@@ -481,9 +479,7 @@ namespace ObteVan.Clavier
 		private static int ExtractPrepo(string[] chaine1, string[] chaine2, string trame)
 		{
 			byte[] data_hex = StringToByteArray(trame.Split(chaine1, StringSplitOptions.None)[1].Split(chaine2, StringSplitOptions.None)[0]);
-			int preset = int.Parse(System.Text.Encoding.ASCII.GetString(data_hex).Trim());
-			
-			return preset;
+			return int.Parse(System.Text.Encoding.ASCII.GetString(data_hex).Trim());
 		}
 
 		/// <summary>

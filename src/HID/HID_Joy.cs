@@ -194,7 +194,7 @@ namespace ObteVan.HID
                 // Centres the 0..65535 axis on 32768 and scales it to roughly -64..63. For
                 // example, 65535 gives 32767/512 = 63.
                 int val_X = (state.Value - 32768) / 512;
-                int valeur_X = (int)Math.Abs((state.Value - 32768) / 91);
+                int valeur_X = Math.Abs((state.Value - 32768) / 91);
                 Console.WriteLine("valeur_X : {0}", valeur_X);
                 formObject.txt_Communications_COM.AppendText("valeur_X:"+valeur_X.ToString()+Environment.NewLine);
                 formObject.txt_Communications_COM.AppendText("MVT:" + state.RawOffset.ToString() + " " + hex + " " + state.Value.ToString() + " " + state.Sequence.ToString() + " : " + val_X.ToString() + Environment.NewLine);
