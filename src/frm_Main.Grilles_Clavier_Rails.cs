@@ -244,7 +244,7 @@ namespace ObteVan
 		    DataGridViewTextBoxColumn column_mdp_dome = new DataGridViewTextBoxColumn();
 		    
 		    DataGridViewTextBoxColumn column_etat = new DataGridViewTextBoxColumn();
-		    DataGridViewButtonColumn column_liste_rails = new DataGridViewButtonColumn();
+		    DataGridViewButtonColumn column_select_rail = new DataGridViewButtonColumn();
 		    DataGridViewButtonColumn column_position_up = new DataGridViewButtonColumn();
 		    DataGridViewButtonColumn column_position_down = new DataGridViewButtonColumn();
 		    DataGridViewButtonColumn column_ech = new DataGridViewButtonColumn();
@@ -354,17 +354,17 @@ namespace ObteVan
 		    column_etat.HeaderCell.Style.Font = new System.Drawing.Font("Arial", 10F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
 		    dtg_ListeRails.Columns.Add(column_etat);
 
-		    column_liste_rails.ToolTipText = "Etat_Img";
-		    column_liste_rails.Name = lang.etat;
-		    column_liste_rails.SortMode = DataGridViewColumnSortMode.NotSortable;
-		    column_liste_rails.Width = 32;
+		    column_select_rail.ToolTipText = "Etat_Img";
+		    column_select_rail.Name = lang.etat;
+		    column_select_rail.SortMode = DataGridViewColumnSortMode.NotSortable;
+		    column_select_rail.Width = 32;
 		    // With UseColumnTextForButtonValue and no Text set, the button shows no caption;
 		    // CellPainting draws an image in its place.
-		    column_liste_rails.UseColumnTextForButtonValue = true;
-		    column_liste_rails.HeaderCell.Style.BackColor = Color.Beige;
-		    column_liste_rails.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
-		    column_liste_rails.HeaderCell.Style.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
-		    dtg_ListeRails.Columns.Add(column_liste_rails);
+		    column_select_rail.UseColumnTextForButtonValue = true;
+		    column_select_rail.HeaderCell.Style.BackColor = Color.Beige;
+		    column_select_rail.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+		    column_select_rail.HeaderCell.Style.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel);
+		    dtg_ListeRails.Columns.Add(column_select_rail);
 		    
 		    column_position_up.ToolTipText = "Monter Position";
 		    column_position_up.Width = 32;
@@ -411,9 +411,9 @@ namespace ObteVan
 				{
 					// The array order must match the column order: slot field 2 is the state and
 					// goes last into column 9, after fields 3 to 8.
-					string[] param1 = new string[]{(i+1).ToString(), funcs_QuadaZo.liste_Rails[i,0], funcs_QuadaZo.liste_Rails[i,1],funcs_QuadaZo.liste_Rails[i,3],funcs_QuadaZo.liste_Rails[i,4],funcs_QuadaZo.liste_Rails[i,5],funcs_QuadaZo.liste_Rails[i,6],funcs_QuadaZo.liste_Rails[i,7],funcs_QuadaZo.liste_Rails[i,8],funcs_QuadaZo.liste_Rails[i,2]};
+					string[] valeurs_Ligne = new string[]{(i+1).ToString(), funcs_QuadaZo.liste_Rails[i,0], funcs_QuadaZo.liste_Rails[i,1],funcs_QuadaZo.liste_Rails[i,3],funcs_QuadaZo.liste_Rails[i,4],funcs_QuadaZo.liste_Rails[i,5],funcs_QuadaZo.liste_Rails[i,6],funcs_QuadaZo.liste_Rails[i,7],funcs_QuadaZo.liste_Rails[i,8],funcs_QuadaZo.liste_Rails[i,2]};
 
-					dtg_ListeRails.Rows.Add(param1);
+					dtg_ListeRails.Rows.Add(valeurs_Ligne);
 				}
 			}
 		}
@@ -426,7 +426,7 @@ namespace ObteVan
 			int no_col_deb_transfert = 1;
 			// Column 5 is the dome button; columns 1 to 9 are what moves when rows swap, so the Id
 			// in column 0 and the button columns keep their place.
-			int no_col_transfert = 5;
+			int no_col_dome = 5;
 			int no_col_fin_transfert = 9;
 
 			int no_col_select_rail = 10;
@@ -446,7 +446,7 @@ namespace ObteVan
 			
 			if (dtg_ListeRails.Columns[e.ColumnIndex] is DataGridViewButtonColumn && e.RowIndex >= 0)
 			{
-				if (e.ColumnIndex == no_col_transfert && e.RowIndex >= 0)
+				if (e.ColumnIndex == no_col_dome && e.RowIndex >= 0)
 				{
 					Changer_Params_Dome(e.RowIndex);
 				}
@@ -456,10 +456,10 @@ namespace ObteVan
 				{
         			// The value taken here is column 3, which holds the camera number; a value
         			// that is not an integer selects nothing.
-        			int find_port;
+        			int no_cam;
 					
-					if (int.TryParse(dtg_ListeRails.Rows[e.RowIndex].Cells[3].Value.ToString(), out find_port))
-						Bascule_Rail_Defaut(find_port);
+					if (int.TryParse(dtg_ListeRails.Rows[e.RowIndex].Cells[3].Value.ToString(), out no_cam))
+						Bascule_Rail_Defaut(no_cam);
 				}
 				
 				// modifier l'adresse IP

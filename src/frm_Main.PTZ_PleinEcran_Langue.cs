@@ -224,7 +224,7 @@ namespace ObteVan
         { bascule_Mode_PleinEcran(); }
 
         /// <summary>
-        /// Order matters here. The main window's preview is stopped first, and handler_PleinEcran
+        /// Order matters here. The main window's preview is stopped first, and mode_PleinEcran
         /// is set before ConnexionAuto_Dome runs. Only after that reconnection is m_lUserID copied,
         /// so the full-screen dialog gets the login it produced.
         /// </summary>
@@ -232,7 +232,7 @@ namespace ObteVan
         {
             stopLiveView();
             PleinEcran = new frm_PleinEcran();
-            handler_PleinEcran = true;
+            mode_PleinEcran = true;
             ConnexionAuto_Dome();
             PleinEcran.m_lUserID = m_lUserID;
             // The main window only reconnects when the dialog closes with OK.

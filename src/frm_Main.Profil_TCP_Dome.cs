@@ -337,7 +337,7 @@ namespace ObteVan
                 CHCNetSDK.NET_DVR_PREVIEWINFO lpPreviewInfo = new CHCNetSDK.NET_DVR_PREVIEWINFO();
                 // The stream is drawn in the full-screen window when that mode is on, so it must
                 // be restarted to change window.
-                if (handler_PleinEcran == true)
+                if (mode_PleinEcran == true)
                 {
                     lpPreviewInfo.hPlayWnd = PleinEcran.RealPlayWnd.Handle;//预览窗口 live view window
                 }
@@ -423,10 +423,10 @@ namespace ObteVan
                 // base 16 and read back as base 10. Example: raw 0x0123 gives "123", parsed as
                 // 123, then times 0.1 gives 12.3. A raw value with a hex letter digit (such as
                 // 0x00A0) makes Convert.ToUInt16 throw.
-                wZoomPosTemp = Convert.ToUInt16(Convert.ToString((int)m_struPtzCfg1.wZoomPosMax, 16));//先把wZoomPosMax转换成i∧ 再转换成X∧型//First convert wZoomPosMax into int16 and then change it into string type.
+                wZoomPosTemp = Convert.ToUInt16(Convert.ToString(m_struPtzCfg1.wZoomPosMax, 16));//先把wZoomPosMax转换成i∧ 再转换成X∧型//First convert wZoomPosMax into int16 and then change it into string type.
                 ptz_ZoomPosMax = wZoomPosTemp * 0.1f;//10倍  This parameter is decimal, and times 10 to intergral.
 
-                ushort wZoomPosTemp1 = Convert.ToUInt16(Convert.ToString((int)m_struPtzCfg1.wZoomPosMin, 16));
+                ushort wZoomPosTemp1 = Convert.ToUInt16(Convert.ToString(m_struPtzCfg1.wZoomPosMin, 16));
                 ptz_ZoomPosMin = wZoomPosTemp1 * 0.1f;
             }
         }
@@ -454,7 +454,7 @@ namespace ObteVan
                 ushort wZoomPosTemp;
                 // Same hex-digit decoding as the zoom range: raw 0x0250 becomes "250", then 250 *
                 // 0.1 = 25.0.
-                wZoomPosTemp = Convert.ToUInt16(Convert.ToString((int)m_struPtzCfg.wZoomPos, 16));
+                wZoomPosTemp = Convert.ToUInt16(Convert.ToString(m_struPtzCfg.wZoomPos, 16));
                 ptz_ZoomPos = wZoomPosTemp * 0.1f;
             }
         }
@@ -625,7 +625,7 @@ namespace ObteVan
                     // The preset number sent to the dome is the combo item index plus one, so the
                     // first list entry is preset 1. Text not found in the list gives index -1,
                     // which sends preset 0.
-                    if (!CHCNetSDK.NET_DVR_PTZPreset_Other(m_lUserID, 1, CHCNetSDK.SET_PRESET, (uint)PreSetNo + 1))
+                    if (!CHCNetSDK.NET_DVR_PTZPreset_Other(m_lUserID, m_lChannel, CHCNetSDK.SET_PRESET, (uint)PreSetNo + 1))
                     {
                         iLastErr = CHCNetSDK.NET_DVR_GetLastError();
                         str = "NET_DVR_PTZPreset_Other échoué, code erreur = " + iLastErr; //设置失败，输出错误号//Failed to set preset, and output the error code.
@@ -666,7 +666,7 @@ namespace ObteVan
 
                 //Dôme
 
-                if (!CHCNetSDK.NET_DVR_PTZPreset_Other(m_lUserID, 1, CHCNetSDK.GOTO_PRESET, (uint)PreSetNo + 1))
+                if (!CHCNetSDK.NET_DVR_PTZPreset_Other(m_lUserID, m_lChannel, CHCNetSDK.GOTO_PRESET, (uint)PreSetNo + 1))
                 {
                     iLastErr = CHCNetSDK.NET_DVR_GetLastError();
                     str = "NET_DVR_PTZPreset_Other échoué, code erreur = " + iLastErr; //转到预置点失败，输出错误号//Failed to go to the preset point, and output the error code.
@@ -701,7 +701,7 @@ namespace ObteVan
                     PreSetNo = combo_PTZ_Preset.Items.IndexOf(combo_PTZ_Preset.Text);
 
                     //Dome
-                    if (!CHCNetSDK.NET_DVR_PTZPreset_Other(m_lUserID, 1, CHCNetSDK.CLE_PRESET, (uint)PreSetNo + 1))
+                    if (!CHCNetSDK.NET_DVR_PTZPreset_Other(m_lUserID, m_lChannel, CHCNetSDK.CLE_PRESET, (uint)PreSetNo + 1))
                     {
                         iLastErr = CHCNetSDK.NET_DVR_GetLastError();
                         str = "NET_DVR_PTZPreset_Other échoué, code erreur = " + iLastErr; //删除失败，输出错误号//Failed to delete preset, and output the error code.

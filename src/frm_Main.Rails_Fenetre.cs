@@ -283,15 +283,15 @@ namespace ObteVan
             dtg_Interfaces_Reseau.Columns[0].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
 			dtg_Interfaces_Reseau.Columns[0].DefaultCellStyle.Font = new Font("Arial", 10, FontStyle.Bold, GraphicsUnit.Pixel);
 
-			DataGridViewTextBoxColumn colIp = new DataGridViewTextBoxColumn();
-			colIp.Name = lang.nom_interface;
-			colIp.ReadOnly = true;
-			colIp.SortMode = DataGridViewColumnSortMode.NotSortable;
-            colIp.HeaderCell.Style.BackColor = Color.Beige;
-			colIp.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
-			colIp.HeaderCell.Style.Font = new Font("Arial", 11, FontStyle.Bold, GraphicsUnit.Pixel);
-            colIp.Width = 400;
-            dtg_Interfaces_Reseau.Columns.Add(colIp);
+			DataGridViewTextBoxColumn colNom = new DataGridViewTextBoxColumn();
+			colNom.Name = lang.nom_interface;
+			colNom.ReadOnly = true;
+			colNom.SortMode = DataGridViewColumnSortMode.NotSortable;
+            colNom.HeaderCell.Style.BackColor = Color.Beige;
+			colNom.HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			colNom.HeaderCell.Style.Font = new Font("Arial", 11, FontStyle.Bold, GraphicsUnit.Pixel);
+            colNom.Width = 400;
+            dtg_Interfaces_Reseau.Columns.Add(colNom);
 
 			DataGridViewTextBoxColumn colDesc = new DataGridViewTextBoxColumn();
 			colDesc.Name = lang.descript_interface;

@@ -116,8 +116,6 @@ namespace ObteVan
                 // drawn over them; e.Handled stops the grid from painting the cell again on top of
                 // it.
                 e.Paint(e.CellBounds, DataGridViewPaintParts.All);
-                var w = largeur_Check;
-                var h = hauteur_Check;
                 // This centres the 18×18 image in the cell. For example, a cell 60 wide at Left
                 // 100 gives x = 100 + (60 − 18) / 2 = 121.
                 var x = e.CellBounds.Left + (e.CellBounds.Width - largeur_Check) / 2;
@@ -127,10 +125,10 @@ namespace ObteVan
                 // and the array must have at least as many rows as the grid; otherwise Parse or
                 // the index throws during painting.
                 if (int.Parse(funcs_QuadaZo.liste_Interfaces_Reseau[e.RowIndex,3].ToString()) == 1) {
-                    e.Graphics.DrawImage(Properties.Resources.actif_1, new Rectangle(x, y, w, h));
+                    e.Graphics.DrawImage(Properties.Resources.actif_1, new Rectangle(x, y, largeur_Check, hauteur_Check));
                 }
                 else {
-                    e.Graphics.DrawImage(Properties.Resources.inactif_1, new Rectangle(x, y, w, h));
+                    e.Graphics.DrawImage(Properties.Resources.inactif_1, new Rectangle(x, y, largeur_Check, hauteur_Check));
                 }
 
                 e.Handled = true;
@@ -442,7 +440,7 @@ namespace ObteVan
         private void timer_Joystick_Tick(object sender, EventArgs e) {
 
             // Lecture de l'état du joystick
-            HID_Joy.Lecture_Data_Joystick(mon_joystick_GUI, this);
+            HID_Joy.Lecture_Data_Joystick(mon_joystick_GUID, this);
 
             // + Dès que le basculement est terminé, Alarmes Rail au Démarrage !
             if (rail.bascule_rail > 0) {
@@ -778,13 +776,13 @@ namespace ObteVan
         /********************************/
         private void txt_Mask_MAC_Clavier_TCP_KeyUp(object sender, KeyEventArgs e) {
 
-            string s1 = (txt_Mask_MAC_Clavier_TCP.Text.Replace("_", "").Replace("-", "").Replace(" ", "").Length).ToString();
+            int nb_caracteres = txt_Mask_MAC_Clavier_TCP.Text.Replace("_", "").Replace("-", "").Replace(" ", "").Length;
 
             // + Desactive le bouton Scanne
             btn_Scan_IP_Clavier_Source.Enabled = false;
 
             // + L'adresse MAc fait 12 caractères
-            if (int.Parse(s1) == 12) {
+            if (nb_caracteres == 12) {
                 btn_Scan_IP_Clavier_Source.Enabled = true;
             }
 
@@ -975,13 +973,13 @@ namespace ObteVan
         /********************************/
         private void txt_Mask_MAC_Rail_TCP_KeyUp(object sender, KeyEventArgs e) {
 
-            string s1 = (txt_Mask_MAC_Rail_TCP.Text.Replace("_", "").Replace("-", "").Replace(" ", "").Length).ToString();
+            int nb_caracteres = txt_Mask_MAC_Rail_TCP.Text.Replace("_", "").Replace("-", "").Replace(" ", "").Length;
 
             // + Desactive le bouton Scanne
             btn_Scan_IP_Rail_Destination.Enabled = false;
 
             // + L'adresse Mac fait 12 caractères
-            if (int.Parse(s1) == 12) {
+            if (nb_caracteres == 12) {
                 btn_Scan_IP_Rail_Destination.Enabled = true;
             }
 

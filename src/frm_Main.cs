@@ -29,7 +29,7 @@ namespace ObteVan
         private FormWindowState mLastState;
         private SerialPortManager _spManager;
 
-        private static Guid mon_joystick_GUI;
+        private static Guid mon_joystick_GUID;
 
         private frm_PleinEcran PleinEcran;
 
@@ -89,7 +89,7 @@ namespace ObteVan
         private string Erreur_Adresse_MAC = "Adresse IP introuvable";
         private int Camera_SansRail = 0;
         private bool etat_AUTO_PAN = false;
-        public static bool handler_PleinEcran = false;
+        public static bool mode_PleinEcran = false;
 
         private IContainer components;
         private Button btn_quitter;
@@ -354,20 +354,20 @@ namespace ObteVan
                     {
                         // The IP is copied before the scan so a changed address can be detected
                         // and written back to the profile; an unchanged one is not saved again.
-                        string affect = Clavier_TCP.IP_clavier_tcp_source;
+                        string ancienne_IP = Clavier_TCP.IP_clavier_tcp_source;
                         Scanne_IP_Source();
 
-                        if (affect != Clavier_TCP.IP_clavier_tcp_source)
+                        if (ancienne_IP != Clavier_TCP.IP_clavier_tcp_source)
                         {
                             Sauvegarde_Profil_TCP();
                         }
                     }
                     else
                     {
-                        string affect = Clavier_TCP.IP_Camera_Destination;
+                        string ancienne_IP = Clavier_TCP.IP_Camera_Destination;
                         Scanne_IP_Destination();
 
-                        if (affect != Clavier_TCP.IP_Camera_Destination)
+                        if (ancienne_IP != Clavier_TCP.IP_Camera_Destination)
                         {
                             Sauvegarde_Profil_TCP();
                         }
@@ -488,17 +488,17 @@ namespace ObteVan
         /// <summary>
         /// Applies the input mode held in Utilisation_Pupitre: 0 joystick, 1 serial desk through
         /// virtual COM ports, 2 network keyboard capture. It starts or stops the timers for that
-        /// mode. checkBoxes set to false leaves the radio buttons alone, e.g. when the call comes
+        /// mode. maj_Boutons_Radio set to false leaves the radio buttons alone, e.g. when the call comes
         /// from a radio change itself.
         /// </summary>
-        private void Maj_Parametres(bool checkBoxes)
+        private void Maj_Parametres(bool maj_Boutons_Radio)
         {
             if (funcs_QuadaZo.Utilisation_Pupitre.Equals(0))
             {
                 pic_Etat_Hub4com.BackgroundImage = Properties.Resources.inactif;
                 pic_Ecouter_PortCOM.BackgroundImage = Properties.Resources.inactif;
 
-                if (checkBoxes)
+                if (maj_Boutons_Radio)
                 {
                     rad_Joystick.Checked = true;
                     rad_Pupitre.Checked = false;
@@ -513,16 +513,16 @@ namespace ObteVan
 
                 // Guid.Empty means no joystick was found. Then no device is acquired and
                 // timer_Joystick stays in whatever state it was in.
-                mon_joystick_GUI = HID.HID_Joy.Recherche_Joystick();
+                mon_joystick_GUID = HID.HID_Joy.Recherche_Joystick();
 
-                if (mon_joystick_GUI != Guid.Empty)
+                if (mon_joystick_GUID != Guid.Empty)
                 {
 	                // Instantiate the joystick, releasing the one of an earlier pass.
                     if (HID.HID_Joy.joystick != null) { HID.HID_Joy.joystick.Unacquire(); HID.HID_Joy.joystick.Dispose(); }
                     SharpDX.DirectInput.DirectInput directInput = new SharpDX.DirectInput.DirectInput();
-                    HID.HID_Joy.joystick = new SharpDX.DirectInput.Joystick(directInput, mon_joystick_GUI);
+                    HID.HID_Joy.joystick = new SharpDX.DirectInput.Joystick(directInput, mon_joystick_GUID);
 
-            		System.Console.WriteLine("Joystick GUID : {0}", mon_joystick_GUI);
+            		System.Console.WriteLine("Joystick GUID : {0}", mon_joystick_GUID);
 
                     // The buffer size must be set before Acquire; DirectInput rejects buffer
                     // property changes on an acquired device.
@@ -540,7 +540,7 @@ namespace ObteVan
                 // is set up.
                 timer_Joystick.Enabled = false;
 
-                if (checkBoxes)
+                if (maj_Boutons_Radio)
                 {
                     this.rad_Joystick.Checked = false;
                     this.rad_Pupitre.Checked = true;
@@ -642,7 +642,7 @@ namespace ObteVan
                 pic_Etat_Hub4com.BackgroundImage = Properties.Resources.inactif;
                 pic_Ecouter_PortCOM.BackgroundImage = Properties.Resources.inactif;
 
-                if (checkBoxes)
+                if (maj_Boutons_Radio)
                 {
                     rad_Joystick.Checked = false;
                     rad_Pupitre.Checked = false;

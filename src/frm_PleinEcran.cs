@@ -227,11 +227,11 @@ namespace ObteVan
             // therefore needs its matching release call, or the movement continues.
             if (etat == true)
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 21, 0,vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.TILT_UP, 0,vitesse);
             }
             else
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 21, 1,vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.TILT_UP, 1,vitesse);
             }
         }
         // etat (true = on appuie sur le bouton, falser = on relache le bouton de la souris)
@@ -239,33 +239,33 @@ namespace ObteVan
         {
             if (etat == true)
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 22, 0, vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.TILT_DOWN, 0, vitesse);
             }
             else
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 22, 1, vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.TILT_DOWN, 1, vitesse);
             }
         }
         public void Mvt_Droite(Boolean etat, uint vitesse)
         {
             if (etat == true)
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 24, 0, vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.PAN_RIGHT, 0, vitesse);
             }
             else
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 24, 1, vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.PAN_RIGHT, 1, vitesse);
             }
         }
         public void Mvt_Gauche(Boolean etat, uint vitesse)
         {
             if (etat == true)
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 23, 0, vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.PAN_LEFT, 0, vitesse);
             }
             else
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 23, 1, vitesse);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.PAN_LEFT, 1, vitesse);
             }
         }
         /// <summary>
@@ -275,22 +275,22 @@ namespace ObteVan
         {
             if (etat == true)
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 11, 0, vitesse_Rotation);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.ZOOM_IN, 0, vitesse_Rotation);
             }
             else
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 11, 1, vitesse_Rotation);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.ZOOM_IN, 1, vitesse_Rotation);
             }
         }
         public void Mvt_Zoom_OUT(Boolean etat)
         {
             if (etat == true)
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 12, 0, vitesse_Rotation);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.ZOOM_OUT, 0, vitesse_Rotation);
             }
             else
             {
-                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, 12, 1, vitesse_Rotation);
+                CHCNetSDK.NET_DVR_PTZControlWithSpeed_Other(m_lUserID, m_lChannel, CHCNetSDK.ZOOM_OUT, 1, vitesse_Rotation);
             }
         }
 
@@ -299,7 +299,7 @@ namespace ObteVan
         private void Quitter_FullScreen()
         {
             // The flag is cleared before closing, so it is already false when the caller resumes.
-            frm_Main.handler_PleinEcran = false;
+            frm_Main.mode_PleinEcran = false;
             // Escape, the icon and a double-click all come through here, so the caller of
             // ShowDialog always gets OK.
             DialogResult = DialogResult.OK;                 // Ok, on quitte

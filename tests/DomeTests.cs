@@ -276,12 +276,12 @@ namespace ObteVan.Tests
                     Sdk(user + c + " stop=0 speed=4", user + c + " stop=1 speed=4");
                 Rail("127.0.0.2 <- ", "forward speed 6", "stop at", "backward", "stop at");
                 Sdk("NET_DVR_StopRealPlay", "NET_DVR_Login_V30 127.0.0.64:8000", Window(f.RealPlayWnd));
-                Assert.False(frm_Main.handler_PleinEcran);
+                Assert.False(frm_Main.mode_PleinEcran);
 
                 Appli.Raise(f.RealPlayWnd, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0));
                 t.Stop();
                 Sdk("NET_DVR_Login_V30 127.0.0.64:8000", full, "NET_DVR_StopRealPlay", "NET_DVR_Login_V30 127.0.0.64:8000", Window(f.RealPlayWnd));
-                Assert.False(frm_Main.handler_PleinEcran);
+                Assert.False(frm_Main.mode_PleinEcran);
             });
         }
 

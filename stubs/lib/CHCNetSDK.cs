@@ -9,7 +9,7 @@ namespace ObteVan
 {
     public class CHCNetSDK
     {
-        // PTZ commands (the full-screen form sends 11, 12, 21 to 24 as literals).
+        // PTZ commands.
         public const uint ZOOM_IN = 11;
         public const uint ZOOM_OUT = 12;
         public const uint TILT_UP = 21;
